@@ -1,0 +1,70 @@
+using System;
+using System.Data.SqlServerCe;
+using System.IO;
+using System.Reflection;
+using System.Configuration;
+using System.Text;
+
+namespace TelneLor.MobileGateway.BusinessObjects
+{
+    public static class Database
+    {
+        /// <summary>
+        /// The constant that contains the file name for the database.
+        /// </summary>
+        public const string constant_dbfilename = "TelneLorMobileGatewayDB.sdf";
+
+        /// <summary>
+        /// The database file sits next to this assembly, for example C:\App\bin plus the file name.
+        /// </summary>
+        public static string DBFQFilePath
+        {
+            get
+            {
+                var strPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+                strPath = strPath + Path.DirectorySeparatorChar + constant_dbfilename;
+                return strPath;
+            }
+        }
+
+        /// <summary>
+        /// Throws NullReferenceException when the config file has no connection string entry with
+        /// this name.
+        /// </summary>
+        public static string DMGConnectionString
+        {
+            get
+            {
+                var csSetting = ConfigurationManager.ConnectionStrings["TelneLorMobileGateway"];
+                var strConnectionString = csSetting.ConnectionString;
+                return strConnectionString;
+            }
+        }
+
+        public static string FormatParameters(SqlCeParameterCollection parameters)
+        {
+            var paramString = string.Empty;
+            var sb = new StringBuilder();
+            var j = true;
+
+            foreach (SqlCeParameter param in parameters)
+            {
+                if (!j) sb.Append(", ");
+                sb.Append(param.ParameterName);
+                sb.Append(": ");
+                // A null parameter Value throws here; DBNull.Value prints as an empty string.
+                sb.Append(param.Value.ToString());
+                j = false;
+            }
+
+            paramString = sb.ToString();
+
+            if (!String.IsNullOrEmpty(paramString))
+            {
+                return paramString;
+            }
+
+            return "No parameters";
+        }
+    }
+}

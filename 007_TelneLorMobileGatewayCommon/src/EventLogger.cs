@@ -21,7 +21,8 @@ namespace TelneLor.MobileGateway.Common
 
         public enum EventId { ServiceEvent = 0, ExecutiveEvent = 1, AuthenticationEvent = 2,
                               UsersEvent = 3, SettingsEvent = 4, SessionsEvent = 5,
-                              LicensingEvent = 6, SummaryEvent = 7, BusinessEvent = 8}
+                              LicensingEvent = 6, SummaryEvent = 7, BusinessEvent = 8,
+                              Generic = ServiceEvent, Authentication = AuthenticationEvent, ConsoleError = BusinessEvent, GatewayServerOperationError = ExecutiveEvent, GatewaySessionOperationError = SessionsEvent, GatewaySettingsError = SettingsEvent}
 
         // Disable the explicit default constructor
         private EventLogger()

@@ -93,7 +93,7 @@ namespace TelneLor.MobileGateway.Executive
                             _log.DebugFormat("License Feature MaxValue {0}", uMax);
                             maxEnabledUsers = maxEnabledUsers + (int)uMax;
 
-                            licenseType = prodlic.LicenseType;
+                            licenseType = (LicenseInformation.LicenseType)Enum.Parse(typeof(LicenseInformation.LicenseType), prodlic.LicenseType.ToString());
 
                             //Set the expiration
                             if (prodlic.Expiration > expiration)

@@ -337,7 +337,7 @@ namespace TelneLor.MobileGateway.Executive
 
                 _log.Info(String.Format("Channel Name: {0}", _ipcchannel.ChannelName));
                 _log.Info(String.Format("Channel Priority: {0}", _ipcchannel.ChannelPriority));
-                _log.Info(String.Format("Is Secured: {0}", _ipcchannel.IsSecured.ToString()));
+                _log.Info(String.Format("Is Secured: {0}", tp["secure"]));
 
                 ChannelDataStore channelData = (ChannelDataStore)_ipcchannel.ChannelData;
                 foreach (string uri in channelData.ChannelUris)

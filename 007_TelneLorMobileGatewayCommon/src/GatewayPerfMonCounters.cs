@@ -16,6 +16,7 @@ namespace TelneLor.MobileGateway.Common
 
         private static readonly GatewayPerfMonCounters _instance = new GatewayPerfMonCounters();
         private readonly PerformanceCounters _counters;
+        private volatile bool _opened;
 
         private GatewayPerfMonCounters()
         {
@@ -26,8 +27,23 @@ namespace TelneLor.MobileGateway.Common
                 new CounterCreationData(BytesSentToAgentCounter, "Bytes relayed to agents", PerformanceCounterType.NumberOfItems64),
                 new CounterCreationData(BytesSentToClientCounter, "Bytes relayed to mobile clients", PerformanceCounterType.NumberOfItems64)
             };
+            // The category is registered now; the counters open on first use, so that deleting
+            // the category does not find them in use.
+            PerformanceCounters.EnsurePerformanceCountersRegistered(CategoryName, definitions);
             _counters = new PerformanceCountersMultiProcess(CategoryName, definitions);
-            _counters.Initialize(TimeSpan.FromSeconds(10));
+        }
+
+        private PerformanceCounters Counters
+        {
+            get
+            {
+                if (!_opened)
+                {
+                    _opened = true;
+                    _counters.Initialize(TimeSpan.FromSeconds(10));
+                }
+                return _counters;
+            }
         }
 
         public static GatewayPerfMonCounters Instance
@@ -37,33 +53,33 @@ namespace TelneLor.MobileGateway.Common
 
         public long BytesSentToAgent
         {
-            get { return Math.Max(0, _counters.GetValue(BytesSentToAgentCounter)); }
+            get { return Math.Max(0, Counters.GetValue(BytesSentToAgentCounter)); }
         }
 
         public long BytesSentToClient
         {
-            get { return Math.Max(0, _counters.GetValue(BytesSentToClientCounter)); }
+            get { return Math.Max(0, Counters.GetValue(BytesSentToClientCounter)); }
         }
 
         public void AddSessionInstance(Guid sessionId)
         {
-            _counters.Increment(ActiveSessions);
-            _counters.Increment(TotalSessions);
+            Counters.Increment(ActiveSessions);
+            Counters.Increment(TotalSessions);
         }
 
         public void RemoveSessionInstance(Guid sessionId)
         {
-            _counters.Decrement(ActiveSessions);
+            Counters.Decrement(ActiveSessions);
         }
 
         public void AddBytesSentToAgent(long bytes)
         {
-            _counters.IncrementBy(BytesSentToAgentCounter, bytes);
+            Counters.IncrementBy(BytesSentToAgentCounter, bytes);
         }
 
         public void AddBytesSentToClient(long bytes)
         {
-            _counters.IncrementBy(BytesSentToClientCounter, bytes);
+            Counters.IncrementBy(BytesSentToClientCounter, bytes);
         }
 
         public void DeletePerformanceCounters()

@@ -108,6 +108,10 @@ namespace TalveLio
 						raise_OnClientSocketConnected(this, new ManagedSocketWrapper(client));
 				}
 			}
+			catch (ThreadAbortException)
+			{
+				// The process is ending; not a listener failure.
+			}
 			catch (Exception e)
 			{
 				_log.Error("The gateway listener failed.", e);

@@ -52,6 +52,8 @@ namespace TelneLor.MobileGateway.Tests
         public ProtocolTests()
         {
             GatewayLibrary.Initialize(_executive);
+            // Only this test's executive handles clients, whatever an earlier test subscribed.
+            typeof(GatewayLibrary).GetField("OnClientSocketConnected_event", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(GatewayLibrary.Instance, null);
             GatewayLibrary.Instance.OnClientSocketConnected += OnClientConnected;
             Assert.True(GatewayLibrary.Instance.OpenListeningSocket(_gatewayPort));
             _agent.Start();
@@ -70,7 +72,7 @@ namespace TelneLor.MobileGateway.Tests
             ThreadPool.QueueUserWorkItem(s => GatewayLibrary.Instance.ProcessClientMessages(new TaskInfo(socket)));
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -81,10 +83,15 @@ namespace TelneLor.MobileGateway.Tests
 
         private NetworkStream Login(string password, int agentPort)
         {
-            var client = new TcpClient("127.0.0.1", _gatewayPort);
+            return Login(_gatewayPort, "anna@example.com", password, agentPort);
+        }
+
+        internal static NetworkStream Login(int gatewayPort, string loginName, string password, int agentPort)
+        {
+            var client = new TcpClient("127.0.0.1", gatewayPort);
             client.ReceiveTimeout = 10000;
             var stream = client.GetStream();
-            byte[] authInfo = MrcMessages.EncodeAuthInfo("anna@example.com", password, "127.0.0.1", agentPort);
+            byte[] authInfo = MrcMessages.EncodeAuthInfo(loginName, password, "127.0.0.1", agentPort);
             stream.Write(authInfo, 0, authInfo.Length);
             return stream;
         }
@@ -101,7 +108,7 @@ namespace TelneLor.MobileGateway.Tests
             return data;
         }
 
-        private static KeyValuePair<ushort, string> ReadMessage(Stream stream)
+        internal static KeyValuePair<ushort, string> ReadMessage(Stream stream)
         {
             byte[] header = ReadExactly(stream, 6);
             byte[] body = ReadExactly(stream, BitConverter.ToInt32(header, 2));

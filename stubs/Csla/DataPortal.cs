@@ -44,6 +44,17 @@ namespace Csla
 			{
 				throw new DataPortalException("DataPortal." + operation + " failed (" + e.Message + ")", e);
 			}
+			catch (System.Runtime.Remoting.RemotingException) when (!string.IsNullOrEmpty(url))
+			{
+				// Mono's channel reports an unreachable server as a RemotingException; the
+				// connection's own SocketException tells the caller what failed.
+				var uri = new Uri(url);
+				using (var probe = new System.Net.Sockets.TcpClient())
+				{
+					probe.Connect(uri.Host, uri.Port);
+				}
+				throw;
+			}
 		}
 	}
 

@@ -320,8 +320,23 @@ namespace Infragistics.Win.UltraWinToolbars
 			Controls.Add(_groups);
 		}
 
-		public DockedPosition DockedPosition { get; set; }
+		private DockedPosition _dockedPosition;
+
 		public int InitialResizeAreaExtent { get; set; }
+
+		/// <summary>
+		/// The side of the container the area docks to.
+		/// </summary>
+		public DockedPosition DockedPosition
+		{
+			get { return _dockedPosition; }
+			set
+			{
+				_dockedPosition = value;
+				Dock = value == DockedPosition.Top ? DockStyle.Top : value == DockedPosition.Bottom ? DockStyle.Bottom
+					: value == DockedPosition.Left ? DockStyle.Left : value == DockedPosition.Right ? DockStyle.Right : DockStyle.None;
+			}
+		}
 
 		public UltraToolbarsManager ToolbarsManager
 		{
@@ -337,13 +352,13 @@ namespace Infragistics.Win.UltraWinToolbars
 		{
 			foreach (Control old in _groups.Controls.Cast<Control>().ToArray())
 				old.Dispose();
-			if (DockedPosition != DockedPosition.Top || !_manager.Ribbon.Visible || _manager.Ribbon.Tabs.Count == 0)
+			if (_dockedPosition != DockedPosition.Top || !_manager.Ribbon.Visible || _manager.Ribbon.Tabs.Count == 0)
 				return;
 			Height = 100;
 			foreach (RibbonGroup group in _manager.Ribbon.Tabs[0].Groups.Where(g => g.Visible))
 			{
 				var box = new GroupBox { Text = group.Caption, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink };
-				var buttons = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoSize = true, WrapContents = false };
+				var buttons = new FlowLayoutPanel { Location = new Point(3, 16), AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, WrapContents = false };
 				foreach (ToolBase groupTool in group.Tools)
 					buttons.Controls.Add(NewButton(_manager.RootTool(groupTool)));
 				box.Controls.Add(buttons);

@@ -561,13 +561,23 @@ namespace Infragistics.Win.UltraWinGrid
 			RaiseAfterSelectChange();
 		}
 
+		/// <summary>
+		/// The selected rows are drawn highlighted by their own style, whatever row the view
+		/// itself holds selected.
+		/// </summary>
 		private void ApplySelection()
 		{
 			_showingSelection = true;
 			try
 			{
 				foreach (UltraGridRow row in _rows)
-					_view.Rows[row.Index].Selected = _selected.Rows.Contains(row);
+				{
+					bool selected = _selected.Rows.Contains(row);
+					DataGridViewRow viewRow = _view.Rows[row.Index];
+					viewRow.Selected = selected;
+					viewRow.DefaultCellStyle.BackColor = viewRow.DefaultCellStyle.SelectionBackColor = selected ? SystemColors.Highlight : SystemColors.Window;
+					viewRow.DefaultCellStyle.ForeColor = viewRow.DefaultCellStyle.SelectionForeColor = selected ? SystemColors.HighlightText : SystemColors.WindowText;
+				}
 			}
 			finally
 			{
@@ -575,9 +585,12 @@ namespace Infragistics.Win.UltraWinGrid
 			}
 		}
 
+		/// <summary>
+		/// Only the user's mouse and keys select; the view's own choice of a first row is ignored.
+		/// </summary>
 		private void ViewSelectionChanged()
 		{
-			if (_showingSelection)
+			if (_showingSelection || !_view.UserSelecting)
 				return;
 			_selected.Rows.Set(_view.SelectedRows.Cast<DataGridViewRow>().OrderBy(r => r.Index).Select(r => _rows[r.Index]));
 			RaiseAfterSelectChange();
@@ -630,7 +643,7 @@ namespace Infragistics.Win.UltraWinGrid
 				e.Graphics.DrawImage(image, e.CellBounds.Left + 2, e.CellBounds.Top + (e.CellBounds.Height - image.Height) / 2, image.Width, image.Height);
 				var textBounds = new Rectangle(e.CellBounds.Left + image.Width + 4, e.CellBounds.Top, e.CellBounds.Width - image.Width - 4, e.CellBounds.Height);
 				TextRenderer.DrawText(e.Graphics, Convert.ToString(e.FormattedValue), e.CellStyle.Font, textBounds,
-					_view.Rows[e.RowIndex].Selected ? e.CellStyle.SelectionForeColor : e.CellStyle.ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.Left);
+					_view.Rows[e.RowIndex].Selected ? e.CellStyle.SelectionForeColor : e.CellStyle.ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.Left | TextFormatFlags.SingleLine | TextFormatFlags.EndEllipsis);
 			}
 			e.Handled = true;
 		}
@@ -648,6 +661,14 @@ namespace Infragistics.Win.UltraWinGrid
 				_grid = grid;
 			}
 
+			public bool UserSelecting { get; private set; }
+
+			protected override void OnHandleCreated(EventArgs e)
+			{
+				base.OnHandleCreated(e);
+				_grid.ApplySelection();
+			}
+
 			protected override void OnMouseDown(MouseEventArgs e)
 			{
 				UIElement element = _grid.ElementAt(e.Location);
@@ -655,7 +676,28 @@ namespace Infragistics.Win.UltraWinGrid
 				var cell = element == null ? null : element.GetContext(typeof(UltraGridCell)) as UltraGridCell;
 				if (cell != null && cell.Column.CellClickAction == CellClickAction.Edit)
 					return;
-				base.OnMouseDown(e);
+				UserSelecting = true;
+				try
+				{
+					base.OnMouseDown(e);
+				}
+				finally
+				{
+					UserSelecting = false;
+				}
+			}
+
+			protected override bool ProcessDataGridViewKey(KeyEventArgs e)
+			{
+				UserSelecting = true;
+				try
+				{
+					return base.ProcessDataGridViewKey(e);
+				}
+				finally
+				{
+					UserSelecting = false;
+				}
 			}
 		}
 	}

@@ -118,6 +118,11 @@ namespace TelneLor.MobileGateway.BusinessObjects
 
         internal LicensedUser(SafeDataReader reader)
         {
+            InitializeFrom(reader);
+        }
+
+        private void InitializeFrom(SafeDataReader reader)
+        {
             _userId = reader.GetGuid("UserId");
             _loginName = reader.GetString("LoginName");
             _fullName = reader.GetString("FullName");
@@ -270,11 +275,11 @@ namespace TelneLor.MobileGateway.BusinessObjects
         }
 
         /// <summary>
-        /// Refuses one more enabled user when the licensed count is already reached or passed.
+        /// Refuses one more enabled user when the licensed count is already reached or passed;
+        /// callers have checked the licence.
         /// </summary>
         private static void ThrowIfNoLicensedSeatLeft(SqlCeConnection cn)
         {
-            LicenseHelper.ThrowOnLicenseNotFound();
             int licensed = new ExecutiveClientProxy().GetLicenseInformation().MaxEnabledUsers;
             int enabled = CountUsers(cn, CountRestriction.BuiltInUsersExcluded);
             if (enabled > licensed)
@@ -293,31 +298,19 @@ namespace TelneLor.MobileGateway.BusinessObjects
         private void DataPortal_Fetch(UserCommand criteria)
         {
             using (var cn = Open())
+            using (var command = NewCommand(cn, "SELECT * FROM Users WHERE UserId = @UserId", "UserId", criteria.UserId))
+            using (var reader = new SafeDataReader(command.ExecuteReader()))
             {
-                var user = Load(cn, "UserId = @UserId", "UserId", criteria.UserId);
-                if (user == null)
+                if (!reader.Read())
                     throw new UserNotFoundException();
-                CopyFrom(user);
+                InitializeFrom(reader);
             }
-        }
-
-        private void CopyFrom(LicensedUser user)
-        {
-            _userId = user._userId;
-            _loginName = user._loginName;
-            _fullName = user._fullName;
-            _description = user._description;
-            _userEnabled = user._userEnabled;
-            _passwordHash = user._passwordHash;
-            _passwordSalt = user._passwordSalt;
-            _createdUtc = user._createdUtc;
-            _lastModifiedUtc = user._lastModifiedUtc;
-            _passwordLastModifiedUtc = user._passwordLastModifiedUtc;
         }
 
         protected override void DataPortal_Insert()
         {
             _log.InfoFormat("Adding user [{0}] with ID [{1}] to the database.", _loginName, _userId);
+            LicenseHelper.ThrowOnLicenseNotFound();
             using (var cn = Open())
             {
                 ThrowIfNoLicensedSeatLeft(cn);

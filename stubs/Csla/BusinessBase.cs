@@ -31,8 +31,6 @@ namespace Csla
 
 		protected void PropertyHasChanged() { _isDirty = true; }
 
-		protected void MarkNew() { _isNew = true; _isDirty = true; }
-
 		public void MarkOld() { _isNew = false; _isDirty = false; }
 
 		public void Delete() { _isDeleted = true; _isDirty = true; }

@@ -18,8 +18,6 @@ namespace Csla.Data
 
 		public string GetString(string name) { return IsNull(name) ? string.Empty : Convert.ToString(Value(name)); }
 
-		public int GetInt32(string name) { return IsNull(name) ? 0 : Convert.ToInt32(Value(name)); }
-
 		public bool GetBoolean(string name) { return !IsNull(name) && Convert.ToBoolean(Value(name)); }
 
 		public DateTime GetDateTime(string name) { return IsNull(name) ? DateTime.MinValue : Convert.ToDateTime(Value(name)); }

@@ -59,7 +59,7 @@ namespace Infragistics.Win.UltraWinDataSource
 			_source = source;
 		}
 
-		public new UltraDataRow Add(object[] values)
+		public UltraDataRow Add(object[] values)
 		{
 			var row = new UltraDataRow(values);
 			base.Add(row);

@@ -14,11 +14,8 @@ namespace Infragistics.Win.UltraWinTree
 	public class Override
 	{
 		public Appearance NodeAppearance { get; set; }
-		public Appearance ActiveNodeAppearance { get; set; }
-		public Appearance SelectedNodeAppearance { get; set; }
 		public SelectType SelectionType { get; set; }
 		public CellClickAction CellClickAction { get; set; }
-		public int ItemHeight { get; set; }
 	}
 
 	public class TreeNodesCollection : IEnumerable<UltraTreeNode>

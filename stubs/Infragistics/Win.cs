@@ -36,17 +36,8 @@ namespace Infragistics.Win
 
 	public class ValueListItem
 	{
-		public ValueListItem() { }
-		public ValueListItem(object dataValue) : this(dataValue, Convert.ToString(dataValue)) { }
-		public ValueListItem(object dataValue, string displayText)
-		{
-			DataValue = dataValue;
-			DisplayText = displayText;
-		}
-
 		public object DataValue { get; set; }
 		public string DisplayText { get; set; }
-		public object Tag { get; set; }
 
 		public override string ToString() { return DisplayText; }
 	}

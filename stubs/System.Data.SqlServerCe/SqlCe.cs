@@ -96,11 +96,6 @@ namespace System.Data.SqlServerCe
 			return parameter;
 		}
 
-		public SqlCeParameter AddWithValue(string parameterName, object value)
-		{
-			return Add(new SqlCeParameter(parameterName, SqlDbType.Variant, 0) { Value = value });
-		}
-
 		public int Count { get { return _parameters.Count; } }
 
 		public IEnumerator GetEnumerator() { return _parameters.GetEnumerator(); }

@@ -181,9 +181,12 @@ namespace TelneLor.MobileGateway.BusinessObjects
             return DataPortal.Execute(command).Found;
         }
 
+        /// <summary>
+        /// The current password is checked only when the console runs in non-administrator mode.
+        /// </summary>
         public static ChangePasswordResult ChangePassword(Guid userId, string loginName, string currentPassword, string newPassword)
         {
-            var command = new UserCommand(UserOperation.ChangePassword, userId) { Password = currentPassword, NewPassword = newPassword };
+            var command = new UserCommand(UserOperation.ChangePassword, userId) { Password = currentPassword, NewPassword = newPassword, Administrator = AuthenticatedConsoleUser.Instance.IsAdministrator };
             return DataPortal.Execute(command).PasswordResult;
         }
 
@@ -362,6 +365,7 @@ namespace TelneLor.MobileGateway.BusinessObjects
             public string LoginName;
             public string Password;
             public string NewPassword;
+            public bool Administrator;
             public bool Enable;
             public CountRestriction Restriction;
             public bool Found;
@@ -426,7 +430,7 @@ namespace TelneLor.MobileGateway.BusinessObjects
                 var user = Load(cn, "UserId = @UserId", "UserId", UserId);
                 if (user == null)
                     return ChangePasswordResult.UserNotFound;
-                if (!user.PasswordMatches(Password))
+                if (!Administrator && !user.PasswordMatches(Password))
                     return ChangePasswordResult.InvalidCredentials;
                 if (!CheckPasswordRule(NewPassword, new RuleArgs("Password")))
                     return ChangePasswordResult.Denied;

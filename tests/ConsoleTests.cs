@@ -49,6 +49,22 @@ namespace TelneLor.MobileGateway.Tests
         }
 
         [Fact]
+        public void EditSettingPlacesTheEditorBesideTheSettingsName()
+        {
+            TestDatabase.Create();
+            foreach (Setting setting in SettingList.GetSettingsList())
+            {
+                using (var form = new EditSettingForm(setting))
+                {
+                    Control name = form.Controls.Cast<Control>().First(c => c.Text == setting.DisplayName + ":");
+                    Control editor = form.Controls.Cast<Control>().Single(c => c.Name.EndsWith("Editor"));
+                    Assert.True(editor.Left >= name.Right, setting.Name);
+                    Assert.True(editor.Right <= form.ClientSize.Width, setting.Name);
+                }
+            }
+        }
+
+        [Fact]
         public void TransmissionValuesScaleByThousands()
         {
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;

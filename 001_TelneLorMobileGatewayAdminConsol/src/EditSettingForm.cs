@@ -26,9 +26,11 @@ namespace TelneLor.MobileGateway.AdminConsole
             ShowInTaskbar = false;
             ClientSize = new Size(420, 130);
 
-            Controls.Add(new UltraLabel { Text = setting.DisplayName + ":", Location = new Point(12, 18), AutoSize = true });
+            var nameLabel = new UltraLabel { Text = setting.DisplayName + ":", Location = new Point(12, 18), AutoSize = true };
+            Controls.Add(nameLabel);
             Controls.Add(new UltraLabel { Text = setting.ValueDefaultHint, Location = new Point(12, 50), AutoSize = true });
-            _valueType.InitializeControl(this, new Point(150, 15));
+            // The editor stands beside the label, however long the setting's name.
+            _valueType.InitializeControl(this, new Point(Math.Max(150, nameLabel.Left + nameLabel.PreferredWidth + 6), 15));
 
             var buttonOk = new UltraButton { Text = "OK", Location = new Point(252, 92), Size = new Size(75, 25) };
             var buttonCancel = new UltraButton { Text = "Cancel", Location = new Point(333, 92), Size = new Size(75, 25), DialogResult = DialogResult.Cancel };

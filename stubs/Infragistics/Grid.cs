@@ -1,6 +1,7 @@
 // Stand-in for the Infragistics UltraGrid (Infragistics.Win.UltraWinGrid), not served: shows the
 // rows of the UltraDataSource it is bound to in a DataGridView, in the data source's column order
-// and keys, with the layout (captions, widths, hidden columns) the designer gives.
+// and keys, with the layout (captions, widths, hidden columns, fitting the columns to the grid's
+// width) the designer gives.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -75,7 +76,10 @@ namespace Infragistics.Win.UltraWinGrid
 			{
 				_width = value;
 				if (ViewColumn != null && value > 0)
+				{
 					ViewColumn.Width = value;
+					ViewColumn.FillWeight = value;
+				}
 			}
 		}
 
@@ -526,11 +530,15 @@ namespace Infragistics.Win.UltraWinGrid
 				viewColumn.HeaderText = column.Header.Caption ?? column.Key;
 				viewColumn.Visible = !column.Hidden;
 				viewColumn.Width = column.Width > 0 ? column.Width : 100;
+				viewColumn.FillWeight = viewColumn.Width;
 				viewColumn.DefaultCellStyle.Format = column.Format;
 				viewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
 				column.ViewColumn = viewColumn;
 				_view.Columns.Add(viewColumn);
 			}
+			// ResizeAllColumns: the visible columns share the grid's width in proportion to the
+			// widths set, whenever the grid is resized.
+			_view.AutoSizeColumnsMode = _layout.AutoFitStyle == AutoFitStyle.ResizeAllColumns ? DataGridViewAutoSizeColumnsMode.Fill : DataGridViewAutoSizeColumnsMode.None;
 			_view.MultiSelect = _layout.Override.SelectTypeRow != SelectType.Single;
 			foreach (UltraDataRow dataRow in _dataSource.Rows)
 				AddRow(dataRow);
@@ -593,7 +601,7 @@ namespace Infragistics.Win.UltraWinGrid
 			if (_showingSelection || !_view.UserSelecting)
 				return;
 			_selected.Rows.Set(_view.SelectedRows.Cast<DataGridViewRow>().OrderBy(r => r.Index).Select(r => _rows[r.Index]));
-			RaiseAfterSelectChange();
+			ShowSelection();
 		}
 
 		private void RaiseAfterSelectChange()

@@ -80,6 +80,9 @@ namespace TelneLor.MobileGateway.Tests
             Assert.Equal(4, settings.Count);
             var remote = Assert.Throws<Csla.Server.CallMethodException>(() => portal.Fetch(typeof(Summary), null, false));
             Assert.IsType<LicenseHelper.LicenseNotFoundException>(remote.InnerException);
+
+            // Objects go by value only: the portal refuses to take one by reference.
+            Assert.Throws<System.Security.SecurityException>(() => portal.Fetch(typeof(SettingList), new System.IO.MemoryStream(), true));
         }
 
         private static SessionInfo NewSession(int minutesIdle)

@@ -117,10 +117,12 @@ namespace TelneLor.MobileGateway.Executive
                     _log.ErrorFormat("ExecutiveSubSystems.InitDatabase - Database file [{0}], was not found", dbFQPath);
 
                     string installerAppPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TelneLor.MobileGateway.InstallHelper.exe");
-                    System.Diagnostics.Process process = System.Diagnostics.Process.Start(installerAppPath, "setupdb \"" + dbFQPath + "\"");
-                    if(!process.WaitForExit(60000)) //1 minute should be plenty
+                    using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(installerAppPath, "setupdb \"" + dbFQPath + "\""))
                     {
-                        _log.Warn("The InstallHelper, which was requested to create the database, did not end after waiting 1 minute.  Check the InstallHelper log file.");
+                        if(!process.WaitForExit(60000)) //1 minute should be plenty
+                        {
+                            _log.Warn("The InstallHelper, which was requested to create the database, did not end after waiting 1 minute.  Check the InstallHelper log file.");
+                        }
                     }
 		        }
 		        catch (Exception ex)
@@ -246,6 +248,7 @@ namespace TelneLor.MobileGateway.Executive
             {
                 string errMsg = string.Format("Error creation new connection: {0}", ex.Message);
                 EventLogger.Instance.LogWarning(errMsg, EventLogger.EventId.Generic);
+                clientSocket.CloseClientSocket();
                 _log.Error(errMsg);
             }
         }
@@ -319,7 +322,7 @@ namespace TelneLor.MobileGateway.Executive
             try
             {
                 BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider();
-                provider.TypeFilterLevel = TypeFilterLevel.Full;
+                provider.TypeFilterLevel = TypeFilterLevel.Low;
 
                 System.Collections.IDictionary tp = new Hashtable();
                 tp["port"] = _serverPort;

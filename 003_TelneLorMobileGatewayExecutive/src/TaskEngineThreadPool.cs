@@ -130,12 +130,13 @@ namespace TelneLor.MobileGateway.Executive
             {
                 lock (syncRoot)
                 {
-                    // Pool creation holds syncRoot, so AddTaskInfo and Stop see either no pool or
-                    // a started one.
+                    // Pool creation holds syncRoot, so Stop sees either no pool or a started one;
+                    // AddTaskInfo waits until it is started.
                     _stpool = new SmartThreadPool(100, 100, 0);
 
                     _stpool.Name = "TaskEngineThreadPool";
                     _stpool.Start();
+                    Monitor.PulseAll(syncRoot);
                 }
                 
                 bool bRun = true;
@@ -192,6 +193,10 @@ namespace TelneLor.MobileGateway.Executive
         {
             lock (syncRoot)
             {
+                // A client may come before AsyncStart, on its own thread, has created the pool.
+                while (_stpool == null)
+                    Monitor.Wait(syncRoot);
+
                 // The check and the queueing happen under one lock so concurrent adds cannot both
                 // pass at the cap; with a cap of 100, the 100th busy thread causes rejection.
                 if(this._stpool.InUseThreads >= _max_sessions)

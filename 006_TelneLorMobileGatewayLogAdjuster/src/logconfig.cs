@@ -86,7 +86,7 @@ namespace TelneLor.MobileGateway.LogAdjuster
             // under the assembly's namespace prefix.
             if (File.Exists(path))
             {
-                stream = File.Open(path, FileMode.Open);
+                stream = File.OpenRead(path);
             }
             else
             {

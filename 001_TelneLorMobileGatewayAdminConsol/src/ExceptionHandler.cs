@@ -95,8 +95,10 @@ namespace TelneLor.MobileGateway.AdminConsole
 
             // Reached only when no connection or licence error was found; the full exception is
             // passed, not just the base one.
-            var result = new ExceptionDialog(exception, postExceptionAction == PostExceptionAction.Terminate);
-            result.ShowDialog();
+            using (var result = new ExceptionDialog(exception, postExceptionAction == PostExceptionAction.Terminate))
+            {
+                result.ShowDialog();
+            }
         }
 
         private static bool CheckConnectionException(Exception exception, PostExceptionAction postExceptionAction)

@@ -138,6 +138,10 @@ namespace TelneLor.MobileGateway.AdminConsole
 			{
 				components.Dispose();
 			}
+			if (disposing && (_refreshNotificationBannersTimer != null))
+			{
+				_refreshNotificationBannersTimer.Dispose();
+			}
 			base.Dispose(disposing);
 		}
 

@@ -89,8 +89,12 @@ namespace TelneLor.MobileGateway.Common
 			var done = new System.Threading.ManualResetEvent(false);
 			System.Threading.ThreadPool.QueueUserWorkItem(InitializeCounters, done);
 			// If the wait times out this returns false while the work item keeps running; it may
-			// still set initialized later, and the counters become active from then on.
-			done.WaitOne(waitTimeout);
+			// still set initialized later, and the counters become active from then on. The work
+			// item still sets the event then, so it is closed only when the wait saw it set.
+			if (done.WaitOne(waitTimeout))
+			{
+				done.Close();
+			}
 			return initialized;
 		}
 

@@ -262,17 +262,17 @@ namespace TelneLor.MobileGateway.AdminConsole
 			// This replaces the designer's "Exit" text, so the button states whether closing ends
 			// the process.
 			buttonOk.Text = _terminateApplication ? "Terminate Application" : "Continue";
-			var sb = String.Empty;
+			var messages = String.Empty;
 			// The handledException passed in must not be null, since the loop reads it before any
 			// check. Messages run from outermost to innermost, one per line, with a trailing
 			// newline. For example, "A" wrapping "B" gives "A", newline, "B", newline.
 			do
 			{
-				sb += handledException.Message;
-				sb += Environment.NewLine;
+				messages += handledException.Message;
+				messages += Environment.NewLine;
 				handledException = handledException.InnerException;
 			} while ( handledException != null );
-			textEditorMessage.Text = sb;
+			textEditorMessage.Text = messages;
 		}
 
 		private void ExceptionDialog_FormClosed( object sender, FormClosedEventArgs e )

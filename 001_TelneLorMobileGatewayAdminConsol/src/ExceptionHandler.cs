@@ -44,11 +44,11 @@ namespace TelneLor.MobileGateway.AdminConsole
             AppDomain.CurrentDomain.UnhandledException += NonMainThreadException;
         }
 
-        private static void MainThreadException(object sender, ThreadExceptionEventArgs t)
+        private static void MainThreadException(object sender, ThreadExceptionEventArgs e)
         {
             try
             {
-                var exception = t.Exception;
+                var exception = e.Exception;
                 _log.Error("Unhandled exception in the main thread.", exception);
                 ShowThreadExceptionDialog(exception, PostExceptionAction.Terminate);
             }

@@ -26,10 +26,10 @@ namespace TelneLor.MobileGateway.AdminConsole
 {
 	public class MainForm : Form
 	{
+		private static readonly Log _log = new Log();
 		/// <summary>
 		/// Parameterless delegate used to marshal calls to the UI thread through Control.Invoke.
 		/// </summary>
-		private static readonly Log _log = new Log();
 		private delegate void Action();
         private const string MessageBoxTitle = "TelneLor Mobile Gateway Administration Console";
         private const string TabKeyUsers = "Users";
@@ -127,7 +127,7 @@ namespace TelneLor.MobileGateway.AdminConsole
         private System.Windows.Forms.SplitContainer splitContainer7;
         private System.Windows.Forms.Label labelSummaryConnectedMobileClients;
         private System.Windows.Forms.Label labelSummaryUsersCount;
-        private System.Windows.Forms.Label labelSummaryLicenseSeatsCont;
+        private System.Windows.Forms.Label labelSummaryLicenseSeatsCount;
         private System.Windows.Forms.PictureBox pictureBox4;
         private System.Windows.Forms.PictureBox pictureBox5;
         private System.Windows.Forms.PictureBox pictureBox6;
@@ -296,7 +296,7 @@ namespace TelneLor.MobileGateway.AdminConsole
             this.TileLicensedUsersCount = new Infragistics.Win.Misc.UltraTile();
             this.splitContainer7 = new System.Windows.Forms.SplitContainer();
             this.pictureBox6 = new System.Windows.Forms.PictureBox();
-            this.labelSummaryLicenseSeatsCont = new System.Windows.Forms.Label();
+            this.labelSummaryLicenseSeatsCount = new System.Windows.Forms.Label();
             this.TileLicenseSeatsCount = new Infragistics.Win.Misc.UltraTile();
             this.splitContainer3 = new System.Windows.Forms.SplitContainer();
             this.pictureBox2 = new System.Windows.Forms.PictureBox();
@@ -681,7 +681,7 @@ namespace TelneLor.MobileGateway.AdminConsole
             // 
             // splitContainer7.Panel2
             // 
-            this.splitContainer7.Panel2.Controls.Add(this.labelSummaryLicenseSeatsCont);
+            this.splitContainer7.Panel2.Controls.Add(this.labelSummaryLicenseSeatsCount);
             this.splitContainer7.Size = new System.Drawing.Size(265, 168);
             this.splitContainer7.SplitterDistance = 135;
             this.splitContainer7.SplitterWidth = 1;
@@ -698,17 +698,17 @@ namespace TelneLor.MobileGateway.AdminConsole
             this.pictureBox6.TabIndex = 0;
             this.pictureBox6.TabStop = false;
             // 
-            // labelSummaryLicenseSeatsCont
+            // labelSummaryLicenseSeatsCount
             // 
-            this.labelSummaryLicenseSeatsCont.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.labelSummaryLicenseSeatsCont.Font = new System.Drawing.Font("Tahoma", 14.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.labelSummaryLicenseSeatsCont.ForeColor = System.Drawing.Color.DimGray;
-            this.labelSummaryLicenseSeatsCont.Location = new System.Drawing.Point(0, 0);
-            this.labelSummaryLicenseSeatsCont.Name = "labelSummaryLicenseSeatsCont";
-            this.labelSummaryLicenseSeatsCont.Size = new System.Drawing.Size(265, 32);
-            this.labelSummaryLicenseSeatsCont.TabIndex = 0;
-            this.labelSummaryLicenseSeatsCont.Text = "N/A";
-            this.labelSummaryLicenseSeatsCont.TextAlign = System.Drawing.ContentAlignment.TopCenter;
+            this.labelSummaryLicenseSeatsCount.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.labelSummaryLicenseSeatsCount.Font = new System.Drawing.Font("Tahoma", 14.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.labelSummaryLicenseSeatsCount.ForeColor = System.Drawing.Color.DimGray;
+            this.labelSummaryLicenseSeatsCount.Location = new System.Drawing.Point(0, 0);
+            this.labelSummaryLicenseSeatsCount.Name = "labelSummaryLicenseSeatsCount";
+            this.labelSummaryLicenseSeatsCount.Size = new System.Drawing.Size(265, 32);
+            this.labelSummaryLicenseSeatsCount.TabIndex = 0;
+            this.labelSummaryLicenseSeatsCount.Text = "N/A";
+            this.labelSummaryLicenseSeatsCount.TextAlign = System.Drawing.ContentAlignment.TopCenter;
             // 
             // TileLicenseSeatsCount
             // 
@@ -1860,14 +1860,14 @@ namespace TelneLor.MobileGateway.AdminConsole
 
             foreach (UltraGridRow row in ultraGridSessions.Rows)
             {
-                UltraGridCell summaryServerStatus = row.Cells[ColumnKeySessionsMobileClientIP];
-                if (summaryServerStatus.Value == "Disconnected")
+                UltraGridCell clientIpAddressCell = row.Cells[ColumnKeySessionsMobileClientIP];
+                if (clientIpAddressCell.Value == "Disconnected")
                 {
-                    summaryServerStatus.Appearance.Image = Resources.Sessions_Status_Down_16;
+                    clientIpAddressCell.Appearance.Image = Resources.Sessions_Status_Down_16;
                 }
                 else
                 {
-                    summaryServerStatus.Appearance.Image = Resources.Sessions_Status_Up_16;
+                    clientIpAddressCell.Appearance.Image = Resources.Sessions_Status_Up_16;
                 }
             }
 
@@ -1945,9 +1945,9 @@ namespace TelneLor.MobileGateway.AdminConsole
                 // A null LicenseInformation shows "N/A" for seats without failing the rest of the
                 // summary.
                 if (licenseInformation != null)
-                    labelSummaryLicenseSeatsCont.Text = licenseInformation.MaxEnabledUsers.ToString(CultureInfo.CurrentCulture);
+                    labelSummaryLicenseSeatsCount.Text = licenseInformation.MaxEnabledUsers.ToString(CultureInfo.CurrentCulture);
                 else
-                    labelSummaryLicenseSeatsCont.Text = "N/A";
+                    labelSummaryLicenseSeatsCount.Text = "N/A";
 
                 Summary summary = Summary.GetSummary();
                 long totalBytesSentReceived = summary.TotalBytesSentReceived;
@@ -1958,7 +1958,7 @@ namespace TelneLor.MobileGateway.AdminConsole
                 labelSummaryGatewayStatus.Text = "N/A";
                 labelSummaryActiveSessionsCount.Text = "N/A";
                 labelSummaryConnectedMobileClients.Text = "N/A";
-                labelSummaryLicenseSeatsCont.Text = "N/A";
+                labelSummaryLicenseSeatsCount.Text = "N/A";
                 labelSummaryTotalBytes.Text = "N/A";
                 labelSummaryUsersCount.Text = "N/A";
                 ExceptionHandler.ShowThreadExceptionDialog(ex, ExceptionHandler.PostExceptionAction.Continue);
@@ -2477,9 +2477,7 @@ namespace TelneLor.MobileGateway.AdminConsole
                 UltraGridRow row = ultraGridSessions.Selected.Rows[0];
                 Guid sessionId = (Guid)row.GetCellValue(ColumnKeySessionsID);
                 _log.InfoFormat("Showing details for session with ID [{0}].", sessionId);
-                Session session = null;
-
-                session = Session.GetSession(sessionId);
+                Session session = Session.GetSession(sessionId);
                 if (session != null)
                 {
                     SessionDetailsForm form = new SessionDetailsForm(session);

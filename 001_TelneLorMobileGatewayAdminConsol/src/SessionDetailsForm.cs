@@ -110,12 +110,12 @@ namespace TelneLor.MobileGateway.AdminConsole
                 // Every row is copied in grid order, not only the selected one.
                 foreach (UltraGridRow row in ultraGridSessionDetails.Rows)
                 {
-                    var p = (string)row.GetCellValue(ColumnKeyProperty);
-                    var v = (string)row.GetCellValue(ColumnKeyValue);
+                    var property = (string)row.GetCellValue(ColumnKeyProperty);
+                    var value = (string)row.GetCellValue(ColumnKeyValue);
 
-                    sb.Append(p);
+                    sb.Append(property);
                     sb.Append(": ");
-                    sb.AppendLine(v);
+                    sb.AppendLine(value);
                 }
                 var text = sb.ToString();
                 // The text is empty only when the grid has no rows; Clipboard.SetText rejects an

@@ -9,9 +9,9 @@ namespace TelneLor.MobileGateway.AdminConsole
 		public SettingValueTypeEventLogLevel(TelneLor.MobileGateway.BusinessObjects.Setting setting) : base(setting)
 		{
 			// Values go 1, 2, 4, so each level is a separate bit.
-			this._labels.Add(1.ToString(System.Globalization.CultureInfo.InvariantCulture), "Error");
-			this._labels.Add(2.ToString(System.Globalization.CultureInfo.InvariantCulture), "Warning");
-			this._labels.Add(4.ToString(System.Globalization.CultureInfo.InvariantCulture), "Information");
+			this._labels.Add(((int)TelneLor.MobileGateway.Common.EventLogger.LogEntryLevel.Error).ToString(System.Globalization.CultureInfo.InvariantCulture), "Error");
+			this._labels.Add(((int)TelneLor.MobileGateway.Common.EventLogger.LogEntryLevel.Warning).ToString(System.Globalization.CultureInfo.InvariantCulture), "Warning");
+			this._labels.Add(((int)TelneLor.MobileGateway.Common.EventLogger.LogEntryLevel.Information).ToString(System.Globalization.CultureInfo.InvariantCulture), "Information");
 		}
 
 		public override void InitializeComboEditor(Infragistics.Win.UltraWinEditors.UltraComboEditor comboEditor)

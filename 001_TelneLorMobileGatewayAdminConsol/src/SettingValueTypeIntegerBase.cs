@@ -36,7 +36,7 @@ namespace TelneLor.MobileGateway.AdminConsole
             _numericEditor.MaskInput = "-nnnnnnnnn";
             _numericEditor.Value = Setting.Value;
             // Editor validation errors are silenced; range checks happen in IsValid instead.
-            _numericEditor.ValidationError += ultraNumericEditor1_ValidationError;
+            _numericEditor.ValidationError += numericEditor_ValidationError;
 
             // Subclass hook runs after the defaults, so it can override mask, size or value.
             InitializeNumericEditor(_numericEditor);
@@ -61,7 +61,7 @@ namespace TelneLor.MobileGateway.AdminConsole
             return Setting.Value;
         }
 
-        private void ultraNumericEditor1_ValidationError(object sender, ValidationErrorEventArgs e)
+        private void numericEditor_ValidationError(object sender, ValidationErrorEventArgs e)
         {
             e.Beep = false;
             e.RetainFocus = false;

@@ -19,15 +19,11 @@ namespace TelneLor.MobileGateway.AdminConsole
         {
             string[] sizeSuffixes = { "bytes", "KB", "MB", "GB", "TB", "PB", "EB" };
             decimal value = Math.Abs(transmission);
-            decimal trans = value;
             int i = 0;
             // Loops while at least one whole unit of the next size remains, so 999 stays "999
             // bytes" and 1000 becomes "1.0 KB".
             while (Math.Truncate(value / 1000) > 0 && i < sizeSuffixes.Length)
             {
-                // trans and value always hold the same quotient after each step; trans is the one
-                // formatted.
-                trans = value / 1000;
                 value /= 1000;
                 i++;
             }
@@ -46,9 +42,7 @@ namespace TelneLor.MobileGateway.AdminConsole
                     strFormat = "{0:0.0} {1}";
                 }
             }
-            string transmissionValue = String.Format(strFormat, trans, sizeSuffixes[i]);
-
-            return transmissionValue;
+            return String.Format(strFormat, value, sizeSuffixes[i]);
         }
 
         /// <summary>

@@ -22,8 +22,7 @@ namespace TelneLor.MobileGateway.BusinessObjects
             get
             {
                 var strPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-                strPath = strPath + Path.DirectorySeparatorChar + constant_dbfilename;
-                return strPath;
+                return strPath + Path.DirectorySeparatorChar + constant_dbfilename;
             }
         }
 
@@ -36,28 +35,26 @@ namespace TelneLor.MobileGateway.BusinessObjects
             get
             {
                 var csSetting = ConfigurationManager.ConnectionStrings["TelneLorMobileGateway"];
-                var strConnectionString = csSetting.ConnectionString;
-                return strConnectionString;
+                return csSetting.ConnectionString;
             }
         }
 
         public static string FormatParameters(SqlCeParameterCollection parameters)
         {
-            var paramString = string.Empty;
             var sb = new StringBuilder();
-            var j = true;
+            var first = true;
 
             foreach (SqlCeParameter param in parameters)
             {
-                if (!j) sb.Append(", ");
+                if (!first) sb.Append(", ");
                 sb.Append(param.ParameterName);
                 sb.Append(": ");
                 // A null parameter Value throws here; DBNull.Value prints as an empty string.
                 sb.Append(param.Value.ToString());
-                j = false;
+                first = false;
             }
 
-            paramString = sb.ToString();
+            var paramString = sb.ToString();
 
             if (!String.IsNullOrEmpty(paramString))
             {

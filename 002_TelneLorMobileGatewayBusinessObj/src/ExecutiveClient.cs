@@ -29,8 +29,7 @@ namespace TelneLor.MobileGateway.BusinessObjects
         public void Initialize()
         {
             // we want to grab the complete name residing in AppDomain
-            AppDomain mydomain = AppDomain.CurrentDomain;
-            Assembly[] loaded = mydomain.GetAssemblies();
+            Assembly[] loaded = AppDomain.CurrentDomain.GetAssemblies();
             
             foreach (Assembly asm in loaded)
             {

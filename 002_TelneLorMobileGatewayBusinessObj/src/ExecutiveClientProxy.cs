@@ -17,9 +17,9 @@ namespace TelneLor.MobileGateway.BusinessObjects
         {
             // Creates the executive by assembly name and type name, so the assembly-name lookup in
             // ExecutiveClient must already have run.
-            var re = AppDomain.CurrentDomain.CreateInstance(ExecutiveClient.Instance.InterfaceAssemblyName,
-                                                            ExecutiveClient.InterfaceClassName);
-            _executive = (IExecutive)re.Unwrap();
+            var handle = AppDomain.CurrentDomain.CreateInstance(ExecutiveClient.Instance.InterfaceAssemblyName,
+                                                                ExecutiveClient.InterfaceClassName);
+            _executive = (IExecutive)handle.Unwrap();
         }
 
         public ICollection<SessionInfo> GetSessionInfoList()
@@ -43,8 +43,7 @@ namespace TelneLor.MobileGateway.BusinessObjects
         public bool TerminateSession(Guid sessionid)
         {
             // Returns false when no session has this ID.
-            var terminated = _executive.CloseSession(sessionid);
-            return terminated;
+            return _executive.CloseSession(sessionid);
         }
 
         public LicenseInformation GetLicenseInformation()

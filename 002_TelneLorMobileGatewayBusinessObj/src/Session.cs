@@ -153,8 +153,7 @@ namespace TelneLor.MobileGateway.BusinessObjects
             {
                 // add a try catch around all business object data fetch calls - to trap gateway exceptions
 
-                var session = DataPortal.Fetch<Session>(criteria);
-                return session;
+                return DataPortal.Fetch<Session>(criteria);
             }
             catch (DataPortalException e)
             {
@@ -285,8 +284,7 @@ namespace TelneLor.MobileGateway.BusinessObjects
                     // Only a Windows administrator may end sessions. The SecurityException thrown
                     // here is caught below and wrapped in ApplicationException like any other
                     // failure.
-                    var isAdmin = SecurityHelpers.IsCurrentWindowsUserAdministrator();
-                    if (!isAdmin)
+                    if (!SecurityHelpers.IsCurrentWindowsUserAdministrator())
                     {
                         throw new SecurityException("Insufficient rights for terminating a session.");
                     }

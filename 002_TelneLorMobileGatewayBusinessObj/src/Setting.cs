@@ -309,8 +309,7 @@ namespace TelneLor.MobileGateway.BusinessObjects
 				// details.
 				if( e is SqlCeException )
 				{
-					var message = e.Message;
-					e = new Exception( message );
+					e = new Exception( e.Message );
 				}
 		        throw new ApplicationException( error, e );
 			}
@@ -387,8 +386,7 @@ namespace TelneLor.MobileGateway.BusinessObjects
 					// error details.
 					if( e is SqlCeException )
 					{
-						var message = e.Message;
-						e = new Exception( message );
+						e = new Exception( e.Message );
 					}
 					throw new ApplicationException( error, e );
 				}

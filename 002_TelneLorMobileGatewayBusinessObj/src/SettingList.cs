@@ -19,8 +19,7 @@ namespace TelneLor.MobileGateway.BusinessObjects
 
         public static SettingList GetSettingsList()
         {
-            var list = DataPortal.Fetch<SettingList>();
-            return list;
+            return DataPortal.Fetch<SettingList>();
         }
 
         private SettingList()
@@ -58,7 +57,7 @@ namespace TelneLor.MobileGateway.BusinessObjects
             }
             catch(Exception ex)
             {
-                var msg = string.Format("Error fetching settings list from the database.");
+                var msg = "Error fetching settings list from the database.";
                 string logMsg = msg + " Exception: " + ex.Message;
                 if (ex.InnerException != null)
                     logMsg += " Inner Exception: " + ex.InnerException;
@@ -68,10 +67,9 @@ namespace TelneLor.MobileGateway.BusinessObjects
                 // To avoid exceptions to cross application domains, mask this exception if it is of type SqlCeException
                 if (ex is SqlCeException)
                 {
-                    var exMsg = ex.Message;
                     // A SqlCeException is replaced by a plain Exception carrying only its message,
                     // so the inner exception can cross the application domain boundary.
-                    ex = new Exception(exMsg);
+                    ex = new Exception(ex.Message);
                 }
 
                 throw new ApplicationException(msg, ex);

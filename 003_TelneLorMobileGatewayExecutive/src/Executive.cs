@@ -70,9 +70,9 @@ namespace TelneLor.MobileGateway.Executive
 
                     case LicensedUser.AuthenticationResult.InvalidCredentials:
                         returnMessage = "Authentication failed. Gateway credentials are invalid.";
-                        string noLoginName = String.Format("Authentication from mobile client failed. The credentials for user [{0}] are invalid.", loginName);
-                        _log.Info(noLoginName);
-                        EventLogger.Instance.LogWarning(noLoginName, EventLogger.EventId.Authentication);
+                        string invalidCredentials = String.Format("Authentication from mobile client failed. The credentials for user [{0}] are invalid.", loginName);
+                        _log.Info(invalidCredentials);
+                        EventLogger.Instance.LogWarning(invalidCredentials, EventLogger.EventId.Authentication);
                         return false;
 
                     default:
@@ -106,29 +106,25 @@ namespace TelneLor.MobileGateway.Executive
         public SessionInfo GetSessionInfo(Guid sessionId)
         {
             _log.Debug("GetSessionInfo called");
-            SessionInfo sessionInfo = SessionManager.Instance.GetSessionInfo(sessionId);
-            return sessionInfo;
+            return SessionManager.Instance.GetSessionInfo(sessionId);
         }
 
         public SessionInfo GetSessionInfoCloned(Guid sessionId)
         {
             _log.Debug("GetSessionInfoCloned called");
-            SessionInfo sessionInfo = SessionManager.Instance.GetSessionInfoCloned(sessionId);
-            return sessionInfo;
+            return SessionManager.Instance.GetSessionInfoCloned(sessionId);
         }
 
         public ICollection<SessionInfo> GetSessionInfoList()
         {
             _log.Debug("GetSessionInfoList called");
-            ICollection<SessionInfo> sessionInfoArray = SessionManager.Instance.GetClonedSessionsInfo();
-            return sessionInfoArray;
+            return SessionManager.Instance.GetClonedSessionsInfo();
         }
 
         public bool CloseSession(Guid sessionid)
         {
             _log.Debug("CloseSession called");
-            bool res = SessionManager.Instance.RemoveSession(sessionid);
-            return res;
+            return SessionManager.Instance.RemoveSession(sessionid);
         }
 
         public void SessionKeepAlive(Guid sessionId)

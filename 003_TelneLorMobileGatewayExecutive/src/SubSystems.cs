@@ -21,9 +21,9 @@ namespace TelneLor.MobileGateway.Executive
     /// This exception will be thrown when the threadpool is maxed out and
     /// won't allow any more Tasks.
     /// </summary>
-    public class MaxTheadPoolLimitException : ApplicationException
+    public class MaxThreadPoolLimitException : ApplicationException
     {
-        public MaxTheadPoolLimitException()
+        public MaxThreadPoolLimitException()
             : base("A new task could not be created because the maximum number of threadpool threads are already in use.")
         {
         }
@@ -64,8 +64,7 @@ namespace TelneLor.MobileGateway.Executive
         {
             try
             {
-                string logMessage = "Starting the TelneLor Mobile Gateway Service.";
-                _log.Info(logMessage);
+                _log.Info("Starting the TelneLor Mobile Gateway Service.");
             
                 _shutdownEvent = new ManualResetEvent(false);
                 LoadSubsystems();
@@ -148,8 +147,7 @@ namespace TelneLor.MobileGateway.Executive
                 {
                     sqlCeEngine.Repair(null, System.Data.SqlServerCe.RepairOption.RecoverCorruptedRows);
 
-                    bool bRes = sqlCeEngine.Verify();
-                    return bRes;
+                    return sqlCeEngine.Verify();
                 }
             }
             catch (System.Exception ex)
@@ -237,7 +235,7 @@ namespace TelneLor.MobileGateway.Executive
             {
                 TaskEngineThreadPool.Instance.AddTaskInfo(newTask);
             }
-            catch (MaxTheadPoolLimitException ex)
+            catch (MaxThreadPoolLimitException ex)
             {
                 string errMsg = string.Format("Error creation new connection: {0}", ex.Message);
                 EventLogger.Instance.LogError(errMsg, EventLogger.EventId.Generic);
@@ -293,7 +291,7 @@ namespace TelneLor.MobileGateway.Executive
     {
         private static readonly Log _log = new Log();
 
-        private TcpServerChannel _ipcchannel = null;
+        private TcpServerChannel _tcpChannel = null;
         private int _serverPort = 6131;
 
         public RemotingServer()
@@ -324,25 +322,25 @@ namespace TelneLor.MobileGateway.Executive
                 BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider();
                 provider.TypeFilterLevel = TypeFilterLevel.Low;
 
-                System.Collections.IDictionary tp = new Hashtable();
-                tp["port"] = _serverPort;
-                tp["secure"] = true;
-                tp["rejectRemoteRequests"] = true;
-                tp["impersonate"] = false;
-                tp["protectionLevel"] = ProtectionLevel.EncryptAndSign;
-                tp["typeFilterLevel"] = provider.TypeFilterLevel;
+                System.Collections.IDictionary properties = new Hashtable();
+                properties["port"] = _serverPort;
+                properties["secure"] = true;
+                properties["rejectRemoteRequests"] = true;
+                properties["impersonate"] = false;
+                properties["protectionLevel"] = ProtectionLevel.EncryptAndSign;
+                properties["typeFilterLevel"] = provider.TypeFilterLevel;
 
-                _ipcchannel = new TcpServerChannel(tp, provider);
-                ChannelServices.RegisterChannel(_ipcchannel, false);
+                _tcpChannel = new TcpServerChannel(properties, provider);
+                ChannelServices.RegisterChannel(_tcpChannel, false);
 
                 RemotingConfiguration.RegisterWellKnownServiceType(typeof(Csla.Server.Hosts.RemotingPortal), "RemotingPortal", WellKnownObjectMode.Singleton);
 
 
-                _log.Info(String.Format("Channel Name: {0}", _ipcchannel.ChannelName));
-                _log.Info(String.Format("Channel Priority: {0}", _ipcchannel.ChannelPriority));
-                _log.Info(String.Format("Is Secured: {0}", tp["secure"]));
+                _log.Info(String.Format("Channel Name: {0}", _tcpChannel.ChannelName));
+                _log.Info(String.Format("Channel Priority: {0}", _tcpChannel.ChannelPriority));
+                _log.Info(String.Format("Is Secured: {0}", properties["secure"]));
 
-                ChannelDataStore channelData = (ChannelDataStore)_ipcchannel.ChannelData;
+                ChannelDataStore channelData = (ChannelDataStore)_tcpChannel.ChannelData;
                 foreach (string uri in channelData.ChannelUris)
                 {
                     _log.Info(String.Format("Channel URI: {0}", uri));
@@ -362,7 +360,7 @@ namespace TelneLor.MobileGateway.Executive
             _log.Info("Stopping remoting server.");
 
             Console.WriteLine("RemotingServer::Stop() called.");
-            if (_ipcchannel != null)
+            if (_tcpChannel != null)
             {
             }
 

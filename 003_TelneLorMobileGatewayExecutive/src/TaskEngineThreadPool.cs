@@ -23,7 +23,7 @@ namespace TelneLor.MobileGateway.Executive
         /// Used as the session cap when the setting cannot be read; the pool itself is always
         /// created with 100 threads.
         /// </summary>
-        private int _max_sessions = 100;
+        private int _maxSessions = 100;
         #endregion
 
         #region Accessors
@@ -58,15 +58,15 @@ namespace TelneLor.MobileGateway.Executive
             try
             {
                 SettingsCache.Instance.OnSettingChanged += SettingsCache_OnSettingChanged;
-                _max_sessions = SettingsCache.Instance.GetSetting(SettingsCache.MAX_THREADPOOL_THREADS_SETTINGS).GetInt32Value();
-                _log.DebugFormat(@"Maximum number of threadpool threads: {0}", _max_sessions);
+                _maxSessions = SettingsCache.Instance.GetSetting(SettingsCache.MAX_THREADPOOL_THREADS_SETTINGS).GetInt32Value();
+                _log.DebugFormat(@"Maximum number of threadpool threads: {0}", _maxSessions);
             }
             catch (Exception e)
             {
                 _log.Error("TaskEngineThreadPool - error initializing max sessions from business object setting. Default value will be used.", e);
             }
 
-            _log.InfoFormat("TaskEngineThreadPool - initializing with max sessions count = {0}", _max_sessions); 
+            _log.InfoFormat("TaskEngineThreadPool - initializing with max sessions count = {0}", _maxSessions); 
         }
 
         private void SettingsCache_OnSettingChanged(object sender, SettingsCache.SettingChangedEventArgs e)
@@ -79,19 +79,19 @@ namespace TelneLor.MobileGateway.Executive
                 var inUseThreads = 0;
                 lock (syncRoot)
                 {
-                    _max_sessions = e.NewSetting.GetInt32Value();
+                    _maxSessions = e.NewSetting.GetInt32Value();
                     // _stpool is still null if this runs before AsyncStart; the exception that
-                    // follows is caught and logged after _max_sessions has already been updated.
+                    // follows is caught and logged after _maxSessions has already been updated.
                     inUseThreads = _stpool.InUseThreads;
                 }
                 
                 // A lower cap does not stop running work; AddTaskInfo simply rejects new clients
                 // until the in-use count falls below the cap.
-                if(_max_sessions >= inUseThreads)
-                    _log.InfoFormat("TaskEngineThreadPool - Received change notification for max sessions setting, new value is '{0}'", _max_sessions);
+                if(_maxSessions >= inUseThreads)
+                    _log.InfoFormat("TaskEngineThreadPool - Received change notification for max sessions setting, new value is '{0}'", _maxSessions);
                 else
                     _log.InfoFormat(@"TaskEngineThreadPool - Received change notification for max sessions setting, but new value of {0} is lower than current session count {1} and will not take immedeiate effect.", 
-                        _max_sessions, inUseThreads);
+                        _maxSessions, inUseThreads);
 
             }
             catch (Exception ex)
@@ -199,8 +199,8 @@ namespace TelneLor.MobileGateway.Executive
 
                 // The check and the queueing happen under one lock so concurrent adds cannot both
                 // pass at the cap; with a cap of 100, the 100th busy thread causes rejection.
-                if(this._stpool.InUseThreads >= _max_sessions)
-                    throw new MaxTheadPoolLimitException();
+                if(this._stpool.InUseThreads >= _maxSessions)
+                    throw new MaxThreadPoolLimitException();
 
                 _stpool.QueueWorkItem(MobileClientTask, taskInfo);
             }

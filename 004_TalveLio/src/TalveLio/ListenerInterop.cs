@@ -45,7 +45,7 @@ namespace TalveLio
 			return socket != null && socket->get_IsConnected();
 		}
 
-		public static void AboutClientSocket(CkSocketAborter* aborter)
+		public static void AbortClientSocket(CkSocketAborter* aborter)
 		{
 			if (aborter->Socket != null)
 				aborter->Socket->Close(0);

@@ -16,7 +16,7 @@ public partial class ManagedSocketWrapper:EventArgs, IDisposable
         {
             // Without an aborter this call does nothing.
             if(m_pSocketAborter!=null)
-                ListenerInterop.AboutClientSocket(m_pSocketAborter);
+                ListenerInterop.AbortClientSocket(m_pSocketAborter);
         }
 
         private void Cleanup()

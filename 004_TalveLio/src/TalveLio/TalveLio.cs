@@ -13,15 +13,13 @@ namespace TalveLio
 
 		public unsafe ClientToAgentProtocolEngine * GetClientToAgentProtocolEngine ( )
 		{
-			ClientToAgentProtocolEngine * retVal = m_clientToAgentProtocolEngine;
-
-			return retVal;
+			return m_clientToAgentProtocolEngine;
 		}
 
 		#endregion
 
 
-		#region ~TaskInformation
+		#region ~TaskInfo
 		private void Destroy(  )
 		{
 			Cleanup();
@@ -60,9 +58,7 @@ namespace TalveLio
 		{
 			get
 			{
-				ManagedSocketWrapper retVal = m_pClientSocketWrapper;
-
-				return retVal;
+				return m_pClientSocketWrapper;
 			}
 		}
 		#endregion 
@@ -74,9 +70,7 @@ namespace TalveLio
 		{
 			get
 			{
-				TelneLor.MobileGateway.Common.SessionInfo retVal = m_session;
-
-				return retVal;
+				return m_session;
 			}
 			set
 			{
@@ -154,9 +148,7 @@ namespace TalveLio
 					throw new InvalidOperationException("GatewayLibrary::Initialize() must be called before calling the Instance property.");
 				}
 
-				GatewayLibrary retVal = m_instance;
-
-				return retVal;
+				return m_instance;
 			}
 		}
 		#endregion 
@@ -181,10 +173,9 @@ namespace TalveLio
 		[SpecialName]
 		protected void raise_OnFatalError(object value0, ErrorInfo value1)
 		{
-			EventHandler<ErrorInfo> eh = null;
 			// Copying the delegate to a local means a handler removed on another thread after the
 			// null check cannot turn the call into a null dereference.
-			eh = OnFatalError_event;
+			EventHandler<ErrorInfo> eh = OnFatalError_event;
 			if ( eh != null )
 			{
 				eh(value0, value1);
@@ -210,9 +201,8 @@ namespace TalveLio
 		[SpecialName]
 		protected void raise_OnClientSocketConnected(object value0, ManagedSocketWrapper value1)
 		{
-			EventHandler<ManagedSocketWrapper> eh = null;
 			// Same local copy as raise_OnFatalError, for the same reason.
-			eh = OnClientSocketConnected_event;
+			EventHandler<ManagedSocketWrapper> eh = OnClientSocketConnected_event;
 			if ( eh != null )
 			{
 				eh(value0, value1);
@@ -238,9 +228,8 @@ namespace TalveLio
 		[SpecialName]
 		protected void raise_OnClientSocketDisconnected(object value0, TelneLor.MobileGateway.Common.SessionInfo value1)
 		{
-			EventHandler<TelneLor.MobileGateway.Common.SessionInfo> eh = null;
 			// Same local copy as raise_OnFatalError, for the same reason.
-			eh = OnClientSocketDisconnected_event;
+			EventHandler<TelneLor.MobileGateway.Common.SessionInfo> eh = OnClientSocketDisconnected_event;
 			if ( eh != null )
 			{
 				eh(value0, value1);
@@ -310,9 +299,7 @@ namespace TalveLio
 
 		unsafe public AgentToClientProtocolEngine * GetInstance ( )
 		{
-			AgentToClientProtocolEngine * retVal = m_pAgentToClientProtocolEngine;
-
-			return retVal;
+			return m_pAgentToClientProtocolEngine;
 		}
 		#endregion 
 

@@ -24,40 +24,40 @@ namespace std
 internal partial class Module1
 {
     /// <summary>
-    /// Left rotation around whereNode: its right child ptr takes its place, and whereNode becomes
-    /// ptr's left child. The parent links must be rewired before the two final stores, or the tree
+    /// Right rotation around whereNode: its left child ptr takes its place, and whereNode becomes
+    /// ptr's right child. The parent links must be rewired before the two final stores, or the tree
     /// loses a subtree.
     /// </summary>
     internal unsafe static void RotateTreeNode(std.NodeMap* map, std.fw._Node* whereNode)
     {
-        std.fw._Node* ptr = (std.fw._Node*)(*(int*)Module1.bvg(whereNode));
-        *(int*)Module1.bvg(whereNode) = *(int*)Module1.bvi(ptr);
+        std.fw._Node* ptr = (std.fw._Node*)(*(int*)Module1.LeftNode(whereNode));
+        *(int*)Module1.LeftNode(whereNode) = *(int*)Module1.RightNode(ptr);
         // A sentinel child keeps its parent link unchanged; only a real node has its parent moved
         // to whereNode.
-        if (*Module1.bvo((std.fw._Node*)(*(int*)Module1.bvi(ptr))) == 0)
+        if (*Module1.IsNilNode((std.fw._Node*)(*(int*)Module1.RightNode(ptr))) == 0)
         {
-            *(int*)Module1.bvh((std.fw._Node*)(*(int*)Module1.bvi(ptr))) = (int)whereNode;
+            *(int*)Module1.ParentNode((std.fw._Node*)(*(int*)Module1.RightNode(ptr))) = (int)whereNode;
         }
-        *(int*)Module1.bvh(ptr) = *(int*)Module1.bvh(whereNode);
+        *(int*)Module1.ParentNode(ptr) = *(int*)Module1.ParentNode(whereNode);
         // If whereNode was the root, the root pointer held through the head is updated; otherwise
         // the parent slot on whichever side held whereNode now points to ptr.
-        if (whereNode != (std.fw._Node*)(*(int*)Module1.bvt(map)))
+        if (whereNode != (std.fw._Node*)(*(int*)Module1.RootNode(map)))
         {
-            if (whereNode != (std.fw._Node*)(*(int*)Module1.bvi((std.fw._Node*)(*(int*)Module1.bvh(whereNode)))))
+            if (whereNode != (std.fw._Node*)(*(int*)Module1.RightNode((std.fw._Node*)(*(int*)Module1.ParentNode(whereNode)))))
             {
-                *(int*)Module1.bvg((std.fw._Node*)(*(int*)Module1.bvh(whereNode))) = (int)ptr;
+                *(int*)Module1.LeftNode((std.fw._Node*)(*(int*)Module1.ParentNode(whereNode))) = (int)ptr;
             }
             else
             {
-                *(int*)Module1.bvi((std.fw._Node*)(*(int*)Module1.bvh(whereNode))) = (int)ptr;
+                *(int*)Module1.RightNode((std.fw._Node*)(*(int*)Module1.ParentNode(whereNode))) = (int)ptr;
             }
         }
         else
         {
-            *(int*)Module1.bvt(map) = (int)ptr;
+            *(int*)Module1.RootNode(map) = (int)ptr;
         }
-        *(int*)Module1.bvi(ptr) = (int)whereNode;
-        *(int*)Module1.bvh(whereNode) = (int)ptr;
+        *(int*)Module1.RightNode(ptr) = (int)whereNode;
+        *(int*)Module1.ParentNode(whereNode) = (int)ptr;
     }
     internal unsafe static std.NodeMap.const_iterator* InitIteratorFromNode(std.NodeMap.const_iterator* iterator, std.fw._Node* node, std.NodeMap* map)
     {
@@ -89,27 +89,27 @@ internal partial class Module1
         }
         // Stepping forward from the head (a sentinel) is invalid. A real right subtree leads to
         // its leftmost node; without one, the walk climbs while coming from a right child.
-        if (*Module1.bvo((std.fw._Node*)(*(int*)((byte*)iterator + 4))) != 0)
+        if (*Module1.IsNilNode((std.fw._Node*)(*(int*)((byte*)iterator + 4))) != 0)
         {
             Module1._invalid_parameter_noinfo();
         }
-        else if (*Module1.bvo((std.fw._Node*)(*(int*)Module1.bvi((std.fw._Node*)(*(int*)((byte*)iterator + 4))))) == 0)
+        else if (*Module1.IsNilNode((std.fw._Node*)(*(int*)Module1.RightNode((std.fw._Node*)(*(int*)((byte*)iterator + 4))))) == 0)
         {
-            *(int*)((byte*)iterator + 4) = (int)Module1.bwe((std.fw._Node*)(*(int*)Module1.bvi((std.fw._Node*)(*(int*)((byte*)iterator + 4)))));
+            *(int*)((byte*)iterator + 4) = (int)Module1.MinNode((std.fw._Node*)(*(int*)Module1.RightNode((std.fw._Node*)(*(int*)((byte*)iterator + 4)))));
         }
         else
         {
             std.fw._Node* ptr;
             for (; ; )
             {
-                ptr = (std.fw._Node*)(*(int*)Module1.bvh((std.fw._Node*)(*(int*)((byte*)iterator + 4))));
+                ptr = (std.fw._Node*)(*(int*)Module1.ParentNode((std.fw._Node*)(*(int*)((byte*)iterator + 4))));
                 // Reaching the head while climbing means the iterator was on the last node, and it
                 // becomes end().
-                if (*Module1.bvo(ptr) != 0)
+                if (*Module1.IsNilNode(ptr) != 0)
                 {
                     break;
                 }
-                if (*(int*)((byte*)iterator + 4) != *(int*)Module1.bvi(ptr))
+                if (*(int*)((byte*)iterator + 4) != *(int*)Module1.RightNode(ptr))
                 {
                     break;
                 }
@@ -151,24 +151,24 @@ internal partial class Module1
     {
         // Offset 24 of the map is the head node, and the map's root is reached through it, so the
         // search starts at the root and falls back to the head.
-        std.fw._Node* ptr = (std.fw._Node*)(*(int*)Module1.bvt(map));
+        std.fw._Node* ptr = (std.fw._Node*)(*(int*)Module1.RootNode(map));
         // The head node is returned when no key is at least as large as the one sought, which
         // makes the result equal to end().
         std.fw._Node* ptr2 = (std.fw._Node*)(*(int*)((byte*)map + 24));
-        // Nonzero bvo marks a sentinel leaf, so the loop stops when it walks off the tree.
-        while (*Module1.bvo(ptr) == 0)
+        // A nonzero IsNilNode marks a sentinel leaf, so the loop stops when it walks off the tree.
+        while (*Module1.IsNilNode(ptr) == 0)
         {
             // Keys smaller than the one sought send the search right; otherwise this node is the
             // best candidate so far and the search goes left. With keys 3, 5, 9 and key 5, the
             // result is the node holding 5; with key 10, it is the head.
             if (Module1.KeyLess((std.KeyCompare*)((byte*)map + 8), Module1.GetNodeKey(ptr), key) != false)
             {
-                ptr = (std.fw._Node*)(*(int*)Module1.bvi(ptr));
+                ptr = (std.fw._Node*)(*(int*)Module1.RightNode(ptr));
             }
             else
             {
                 ptr2 = ptr;
-                ptr = (std.fw._Node*)(*(int*)Module1.bvg(ptr));
+                ptr = (std.fw._Node*)(*(int*)Module1.LeftNode(ptr));
             }
         }
         std.fw._Node* result = ptr2;
@@ -220,31 +220,31 @@ internal partial class Module1
         }
         // Stepping back from end() moves to the rightmost node; an empty map leaves the iterator
         // on a sentinel, which is reported as invalid.
-        if (*Module1.bvo((std.fw._Node*)(*(int*)((byte*)iterator + 4))) != 0)
+        if (*Module1.IsNilNode((std.fw._Node*)(*(int*)((byte*)iterator + 4))) != 0)
         {
-            *(int*)((byte*)iterator + 4) = *(int*)Module1.bvi((std.fw._Node*)(*(int*)((byte*)iterator + 4)));
-            if (*Module1.bvo((std.fw._Node*)(*(int*)((byte*)iterator + 4))) != 0)
+            *(int*)((byte*)iterator + 4) = *(int*)Module1.RightNode((std.fw._Node*)(*(int*)((byte*)iterator + 4)));
+            if (*Module1.IsNilNode((std.fw._Node*)(*(int*)((byte*)iterator + 4))) != 0)
             {
                 Module1._invalid_parameter_noinfo();
             }
         }
-        else if (*Module1.bvo((std.fw._Node*)(*(int*)Module1.bvg((std.fw._Node*)(*(int*)((byte*)iterator + 4))))) == 0)
+        else if (*Module1.IsNilNode((std.fw._Node*)(*(int*)Module1.LeftNode((std.fw._Node*)(*(int*)((byte*)iterator + 4))))) == 0)
         {
-            *(int*)((byte*)iterator + 4) = (int)Module1.bwd((std.fw._Node*)(*(int*)Module1.bvg((std.fw._Node*)(*(int*)((byte*)iterator + 4)))));
+            *(int*)((byte*)iterator + 4) = (int)Module1.MaxNode((std.fw._Node*)(*(int*)Module1.LeftNode((std.fw._Node*)(*(int*)((byte*)iterator + 4)))));
         }
         else
         {
             std.fw._Node* ptr;
             for (; ; )
             {
-                ptr = (std.fw._Node*)(*(int*)Module1.bvh((std.fw._Node*)(*(int*)((byte*)iterator + 4))));
-                if (*Module1.bvo(ptr) != 0)
+                ptr = (std.fw._Node*)(*(int*)Module1.ParentNode((std.fw._Node*)(*(int*)((byte*)iterator + 4))));
+                if (*Module1.IsNilNode(ptr) != 0)
                 {
                     break;
                 }
                 // Climb while coming from a left child; the first parent reached from its right is
                 // the predecessor.
-                if (*(int*)((byte*)iterator + 4) != *(int*)Module1.bvg(ptr))
+                if (*(int*)((byte*)iterator + 4) != *(int*)Module1.LeftNode(ptr))
                 {
                     break;
                 }
@@ -252,7 +252,7 @@ internal partial class Module1
             }
             // Climbing from the first element ends at the head, so stepping before begin() is
             // reported.
-            if (*Module1.bvo((std.fw._Node*)(*(int*)((byte*)iterator + 4))) != 0)
+            if (*Module1.IsNilNode((std.fw._Node*)(*(int*)((byte*)iterator + 4))) != 0)
             {
                 Module1._invalid_parameter_noinfo();
             }

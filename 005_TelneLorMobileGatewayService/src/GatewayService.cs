@@ -200,7 +200,7 @@ namespace TelneLor.MobileGateway.Service
             {
                 UnregisterEventLogSource();
 
-                string msg = string.Format("Custom event log for the gateway service was unregistered" );
+                string msg = "Custom event log for the gateway service was unregistered";
                 _log.Info(msg);
                 Console.WriteLine(msg);
             }
@@ -215,7 +215,7 @@ namespace TelneLor.MobileGateway.Service
             {
                 UnregisterPerfCounters();
 
-                string msg = string.Format("Performance counters for the gateway service was unregistered" );
+                string msg = "Performance counters for the gateway service was unregistered";
                 _log.Info(msg);
                 Console.WriteLine(msg);
             }
@@ -311,8 +311,7 @@ namespace TelneLor.MobileGateway.Service
             catch (Exception ex)
             {
                 _log.ErrorFormat("GatewayService.StopService - error occurred stoppping service - {0}", ex.Message);
-                ApplicationException ex2 = new ApplicationException("Unable to stop service", ex);
-                throw ex2;
+                throw new ApplicationException("Unable to stop service", ex);
             }
         }
 
@@ -346,8 +345,7 @@ namespace TelneLor.MobileGateway.Service
             catch (Exception ex)
             {
                 _log.ErrorFormat("GatewayService.StartService - error occurred starting service - {0}", ex.Message);
-                ApplicationException ex2 = new ApplicationException("Unable to start service", ex);
-                throw ex2;
+                throw new ApplicationException("Unable to start service", ex);
             }
         }
 
@@ -366,8 +364,8 @@ namespace TelneLor.MobileGateway.Service
         {
             try
             {
-                IEventLogWriter wtr = new EventLogWriter(GatewayService.EventSourceName, GatewayService.EventLogName);
-                wtr.CreateEventSource();
+                IEventLogWriter writer = new EventLogWriter(GatewayService.EventSourceName, GatewayService.EventLogName);
+                writer.CreateEventSource();
 
                 _log.InfoFormat("GatewayService.RegisterEventLogSource - custom event source {0} successully created", EventSourceName);
             }
@@ -381,18 +379,17 @@ namespace TelneLor.MobileGateway.Service
         {
             try
             {
-                IEventLogWriter wtr = new EventLogWriter(GatewayService.EventSourceName, GatewayService.EventLogName);
-                wtr.RemoveEventSource(false);
+                IEventLogWriter writer = new EventLogWriter(GatewayService.EventSourceName, GatewayService.EventLogName);
+                writer.RemoveEventSource(false);
 
                 _log.DebugFormat("GatewayService.UnregisterEventLogSource - custom event source {0} successully removed", EventSourceName);
             }
             catch (Exception ex)
             {
                 string msg = string.Format("Error occurred removing custom event log source - {0}", ex.Message);
-                ApplicationException ex2 = new ApplicationException(msg, ex);
                 // Thrown rather than swallowed, so that UninstallExtraItems can report this step
                 // separately from the counter removal.
-                throw ex2;
+                throw new ApplicationException(msg, ex);
             }
         }
 
@@ -409,8 +406,7 @@ namespace TelneLor.MobileGateway.Service
             catch (Exception ex)
             {
                 string msg = string.Format("Error occurred registering Performance Counters - {0}", ex.Message);
-                ApplicationException ex2 = new ApplicationException(msg, ex);
-                throw ex2;
+                throw new ApplicationException(msg, ex);
             }
         }
 
@@ -429,8 +425,7 @@ namespace TelneLor.MobileGateway.Service
             catch (Exception ex)
             {
                 string msg = string.Format("Error occurred unregistering Performance Counters - {0}", ex.Message);
-                ApplicationException ex2 = new ApplicationException(msg, ex);
-                throw ex2;
+                throw new ApplicationException(msg, ex);
             }
         }
 

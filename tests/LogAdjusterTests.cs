@@ -21,7 +21,7 @@ namespace TelneLor.MobileGateway.Tests
             {
                 // The log adjuster runs from the install folder, where the .exe.config files lie.
                 string config = Path.Combine(folder, "TelneLor.MobileGateway.Service.exe.config");
-                File.Copy(Path.Combine(Root, "005_TelneLorMobileGatewayService", "App.config"), config);
+                File.Copy(Path.Combine(Root, "TelneLor.MobileGateway.Service", "App.config"), config);
                 Environment.CurrentDirectory = folder;
 
                 LogConfig[] definitions = LogConfig.LoadDefinitions(Path.Combine(Root, "006_TelneLorMobileGatewayLogAdjuster", "TelneLorMobileGatewayLogConfigurations.xml"));

@@ -14,11 +14,11 @@ namespace TelneLor.MobileGateway.LogAdjuster
     /// Interaction logic for LogWindow.xaml
     /// </summary>
 
-    public partial class Window1 : Window
+    public partial class LogWindow : Window
     {
         List<LogConfig> logConfigs;
 
-        public Window1()
+        public LogWindow()
         {
             InitializeComponent();
 
@@ -51,7 +51,7 @@ namespace TelneLor.MobileGateway.LogAdjuster
                 // Grouping by Product supplies the group header names shown by the ListView's
                 // GroupStyle.
                 view.GroupDescriptions.Add(new PropertyGroupDescription("Product"));
-                listView1.ItemsSource = view;
+                listViewLogs.ItemsSource = view;
                 
             }
             catch (Exception ex)

@@ -94,12 +94,12 @@ namespace TelneLor.MobileGateway.LogAdjuster
                 stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("TelneLor.MobileGateway.LogAdjuster." + path);
             }
             //deserialize
-            XmlSerializer xmls = new XmlSerializer(typeof(LogConfig[]));
+            XmlSerializer serializer = new XmlSerializer(typeof(LogConfig[]));
             using (Stream s = stream)
             {
                 // The root element must be an ArrayOfLogConfig holding LogConfig elements, with
                 // Product given as an attribute.
-                return (LogConfig[])xmls.Deserialize(s);
+                return (LogConfig[])serializer.Deserialize(s);
             }
         }
     }

@@ -24,7 +24,7 @@ namespace TelneLor.MobileGateway.Tests
                 File.Copy(Path.Combine(Root, "TelneLor.MobileGateway.Service", "App.config"), config);
                 Environment.CurrentDirectory = folder;
 
-                LogConfig[] definitions = LogConfig.LoadDefinitions(Path.Combine(Root, "006_TelneLorMobileGatewayLogAdjuster", "TelneLorMobileGatewayLogConfigurations.xml"));
+                LogConfig[] definitions = LogConfig.LoadDefinitions(Path.Combine(Root, "TelneLor.MobileGateway.LogAdjuster", "TelneLorMobileGatewayLogConfigurations.xml"));
                 Assert.Equal(new[] { "TelneLor Mobile Gateway" }, definitions.Select(d => d.Product).Distinct().ToArray());
                 LogConfig service = definitions.Single(d => d.ConfigFilePath == "TelneLor.MobileGateway.Service.exe.config");
                 LogConfig console = definitions.Single(d => d.ConfigFilePath == "TelneLor.MobileGateway.AdminConsole.exe.config");

@@ -21,8 +21,7 @@ namespace TelneLor.MobileGateway.Common
 
 		public override bool EventSourceExists()
 		{
-			bool exists = EventLog.SourceExists(SourceName);
-			return exists;
+			return EventLog.SourceExists(SourceName);
 		}
 
 		/// <summary>

@@ -94,8 +94,7 @@ namespace TelneLor.MobileGateway.Common
         {
             // Exception must not be null. For example, "Sync failed" with exception message
             // "Timeout" becomes "Sync failed Reason: Timeout", logged at Error level.
-            string s = message + " Reason: " + exception.Message;
-            this.LogError(s, eventId);
+            this.LogError(message + " Reason: " + exception.Message, eventId);
         }
 
         private bool ShouldLog(LogEntryLevel desiredLevel)

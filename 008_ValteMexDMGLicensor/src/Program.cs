@@ -345,7 +345,7 @@ namespace ValteMex.DMG.Licensor
             {
                 // Both the file name and the parent folder come from one relative path, resolved
                 // against the assembly folder rather than the current directory.
-                string sampleExeFilename = Path.GetFileName(@"..\ConfigurationWizard.exe");
+                string wizardFileName = Path.GetFileName(@"..\ConfigurationWizard.exe");
                 string workingdir;
 
                 string cmdLineArgs = null;
@@ -354,9 +354,9 @@ namespace ValteMex.DMG.Licensor
                 string wdir = Path.GetDirectoryName(@"..\ConfigurationWizard.exe");
                 wdir = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), wdir);
                 workingdir = Path.GetFullPath(wdir);
-                sampleExeFilename = Path.Combine(workingdir, sampleExeFilename);
+                wizardFileName = Path.Combine(workingdir, wizardFileName);
 
-                ProcessStartInfo processStartInfo = new ProcessStartInfo(sampleExeFilename);
+                ProcessStartInfo processStartInfo = new ProcessStartInfo(wizardFileName);
                 processStartInfo.WindowStyle = ProcessWindowStyle.Normal;
                 processStartInfo.WorkingDirectory = workingdir;
                 processStartInfo.CreateNoWindow = false;

@@ -117,8 +117,7 @@ namespace TelneLor.MobileGateway.AdminConsole
         /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
 		private void buttonOk_Click(object sender, EventArgs e)
 		{
-			string loginName = textEditorLoginName.Text;
-			loginName = loginName.Trim();
+			string loginName = textEditorLoginName.Text.Trim();
 			bool isLoginNameValid = ValidateLoginName(loginName, _messageBoxTitle);
 			if (!isLoginNameValid)
 			{

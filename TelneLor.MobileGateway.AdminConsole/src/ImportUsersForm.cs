@@ -387,8 +387,7 @@ namespace TelneLor.MobileGateway.AdminConsole
             {
                 string msg = string.Format(@"The file header must contain {0} columns but contains {1}.", RequiredColumnsCount, columns.Length);
                 _log.Error(msg);
-                var msg2 = msg + MessageSeeTemplate;
-                MessageBox.Show(msg2, MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(msg + MessageSeeTemplate, MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
 
@@ -399,8 +398,7 @@ namespace TelneLor.MobileGateway.AdminConsole
                 {
                     string msg = string.Format("Invalid header name '{0}' for column {1}.", columns[requiredHeaderIndex], requiredHeaderIndex + 1);
                     _log.Error(msg);
-                    var msg2 = msg + MessageSeeTemplate;
-                    MessageBox.Show(msg2, MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show(msg + MessageSeeTemplate, MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
             }
@@ -416,8 +414,7 @@ namespace TelneLor.MobileGateway.AdminConsole
             {
                 string msg = string.Format(@"The row {0} must contain {1} columns but contains {2}.", rowIndex, RequiredColumnsCount, columns.Length);
                 _log.Error(msg);
-                var msg2 = msg + MessageSeeTemplate;
-                MessageBox.Show(msg2, MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(msg + MessageSeeTemplate, MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return null;
             }
 

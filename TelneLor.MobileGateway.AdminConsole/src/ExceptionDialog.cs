@@ -107,7 +107,7 @@ namespace TelneLor.MobileGateway.AdminConsole
             // 
             // pictureBox1
             // 
-            this.pictureBox1.Image = global::TelneLor.MobileGateway.AdminConsole.Properties.Resources.bejf;
+            this.pictureBox1.Image = global::TelneLor.MobileGateway.AdminConsole.Properties.Resources.ExceptionDialog_Error_32;
             this.pictureBox1.Location = new System.Drawing.Point(12, 12);
             this.pictureBox1.Name = "pictureBox1";
             this.pictureBox1.Size = new System.Drawing.Size(32, 32);

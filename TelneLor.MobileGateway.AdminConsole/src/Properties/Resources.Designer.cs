@@ -54,9 +54,9 @@ namespace TelneLor.MobileGateway.AdminConsole.Properties
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap bejf {
+        internal static System.Drawing.Bitmap ExceptionDialog_Error_32 {
             get {
-                object obj = ResourceManager.GetObject("bejf", resourceCulture);
+                object obj = ResourceManager.GetObject("ExceptionDialog_Error_32", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }

@@ -171,14 +171,14 @@ namespace TalveLio
 			}
 		}
 		[SpecialName]
-		protected void raise_OnFatalError(object value0, ErrorInfo value1)
+		protected void raise_OnFatalError(object sender, ErrorInfo e)
 		{
 			// Copying the delegate to a local means a handler removed on another thread after the
 			// null check cannot turn the call into a null dereference.
 			EventHandler<ErrorInfo> eh = OnFatalError_event;
 			if ( eh != null )
 			{
-				eh(value0, value1);
+				eh(sender, e);
 			}
 		}
 		#endregion 
@@ -199,13 +199,13 @@ namespace TalveLio
 			}
 		}
 		[SpecialName]
-		protected void raise_OnClientSocketConnected(object value0, ManagedSocketWrapper value1)
+		protected void raise_OnClientSocketConnected(object sender, ManagedSocketWrapper e)
 		{
 			// Same local copy as raise_OnFatalError, for the same reason.
 			EventHandler<ManagedSocketWrapper> eh = OnClientSocketConnected_event;
 			if ( eh != null )
 			{
-				eh(value0, value1);
+				eh(sender, e);
 			}
 		}
 		#endregion 
@@ -226,13 +226,13 @@ namespace TalveLio
 			}
 		}
 		[SpecialName]
-		protected void raise_OnClientSocketDisconnected(object value0, TelneLor.MobileGateway.Common.SessionInfo value1)
+		protected void raise_OnClientSocketDisconnected(object sender, TelneLor.MobileGateway.Common.SessionInfo e)
 		{
 			// Same local copy as raise_OnFatalError, for the same reason.
 			EventHandler<TelneLor.MobileGateway.Common.SessionInfo> eh = OnClientSocketDisconnected_event;
 			if ( eh != null )
 			{
-				eh(value0, value1);
+				eh(sender, e);
 			}
 		}
 		#endregion 

@@ -136,7 +136,7 @@ namespace TelneLor.MobileGateway.Tests
                 Assert.Null(SessionManager.Instance.GetSessionInfo(idle.ID));
 
                 // With no free place in the pool, a new client is turned away unanswered.
-                SaveSetting(SettingsCache.MAX_THREADPOOL_THREADS_SETTINGS, "0");
+                SaveSetting(SettingsCache.MAX_THREADPOOL_THREADS_SETTING, "0");
                 using (var stream = ProtocolTests.Login(_executive.GatewayPort, "anna@example.com", "correct horse", 1))
                 {
                     Assert.Equal(0, stream.Read(new byte[1], 0, 1));
@@ -146,7 +146,7 @@ namespace TelneLor.MobileGateway.Tests
             {
                 SaveSetting(SettingsCache.EVENT_LOG_LEVEL_SETTING, "2");
                 SaveSetting(SettingsCache.IDLE_SESSION_TIMEOUT_SETTING, "15");
-                SaveSetting(SettingsCache.MAX_THREADPOOL_THREADS_SETTINGS, "100");
+                SaveSetting(SettingsCache.MAX_THREADPOOL_THREADS_SETTING, "100");
             }
         }
     }

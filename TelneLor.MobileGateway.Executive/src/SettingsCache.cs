@@ -24,7 +24,7 @@ namespace TelneLor.MobileGateway.Executive
 
         public static readonly String GATEWAY_PORT_SETTING = "GatewayPortNumber";
         public static readonly String EVENT_LOG_LEVEL_SETTING = "EventLogLevel";
-        public static readonly String MAX_THREADPOOL_THREADS_SETTINGS = "MaxThreadPoolSize";
+        public static readonly String MAX_THREADPOOL_THREADS_SETTING = "MaxThreadPoolSize";
         public static readonly String IDLE_SESSION_TIMEOUT_SETTING = "IdleSessionTimeout";
         #endregion
 

@@ -58,7 +58,7 @@ namespace TelneLor.MobileGateway.Executive
             try
             {
                 SettingsCache.Instance.OnSettingChanged += SettingsCache_OnSettingChanged;
-                _maxSessions = SettingsCache.Instance.GetSetting(SettingsCache.MAX_THREADPOOL_THREADS_SETTINGS).GetInt32Value();
+                _maxSessions = SettingsCache.Instance.GetSetting(SettingsCache.MAX_THREADPOOL_THREADS_SETTING).GetInt32Value();
                 _log.DebugFormat(@"Maximum number of threadpool threads: {0}", _maxSessions);
             }
             catch (Exception e)
@@ -73,7 +73,7 @@ namespace TelneLor.MobileGateway.Executive
         {
             try
             {
-                if (e.SettingName != SettingsCache.MAX_THREADPOOL_THREADS_SETTINGS)
+                if (e.SettingName != SettingsCache.MAX_THREADPOOL_THREADS_SETTING)
                     return;
 
                 var inUseThreads = 0;

@@ -63,13 +63,13 @@ internal partial class Module1
     {
         // The iterator is cleared first, then the node is set at offset 4 and the iterator is
         // bound to its map, so checked operations can compare against that map's head.
-        Module1.ckz((std.gl*)iterator);
+        Module1.InitIteratorBase((std.gl*)iterator);
         *(int*)((byte*)iterator + 4) = (int)node;
         if (map == null)
         {
             Module1._invalid_parameter_noinfo();
         }
-        Module1.btf((std._Iterator_base_aux*)iterator, (std._Container_base_aux*)map);
+        Module1.AdoptContainer((std._Iterator_base_aux*)iterator, (std._Container_base_aux*)map);
         return iterator;
     }
     internal unsafe static std.NodeMap.const_iterator* AdvanceIterator(std.NodeMap.const_iterator* iterator)
@@ -83,7 +83,7 @@ internal partial class Module1
     }
     internal unsafe static void MoveNext(std.NodeMap.const_iterator* iterator)
     {
-        if (Module1.bth((std._Iterator_base_aux*)iterator) == false)
+        if (Module1.HasContainer((std._Iterator_base_aux*)iterator) == false)
         {
             Module1._invalid_parameter_noinfo();
         }
@@ -124,7 +124,7 @@ internal partial class Module1
     }
     internal unsafe static std.NodeMap.iterator* InsertAtKey(std.NodeMap* map, std.NodeMap.iterator* result, uint* key)
     {
-        Module1.bvw(result, Module1.FindLowerBound(map, key), map);
+        Module1.InitIterator(result, Module1.FindLowerBound(map, key), map);
         return result;
     }
     [return: MarshalAs(UnmanagedType.U1)]
@@ -180,19 +180,19 @@ internal partial class Module1
     }
     internal unsafe static std.NodeMap.const_iterator* ResetIterator(std.NodeMap.const_iterator* iterator)
     {
-        Module1.ckz((std.gl*)iterator);
+        Module1.InitIteratorBase((std.gl*)iterator);
         *(int*)((byte*)iterator + 4) = 0;
         return iterator;
     }
     internal unsafe static std.ValueStorage* DereferenceIterator(std.NodeMap.const_iterator* iterator)
     {
-        if (Module1.bth((std._Iterator_base_aux*)iterator) == false)
+        if (Module1.HasContainer((std._Iterator_base_aux*)iterator) == false)
         {
             Module1._invalid_parameter_noinfo();
         }
         // Offset 24 of the owning map holds the head (end) node, so dereferencing end() is refused
         // here rather than reading past the data.
-        if (*(int*)((byte*)iterator + 4) == *(int*)((byte*)Module1.bsu((std._Iterator_base_aux*)iterator) + 24))
+        if (*(int*)((byte*)iterator + 4) == *(int*)((byte*)Module1.GetContainer((std._Iterator_base_aux*)iterator) + 24))
         {
             Module1._invalid_parameter_noinfo();
         }
@@ -205,7 +205,7 @@ internal partial class Module1
     }
     internal unsafe static uint GetCount(std.NodeMap* map)
     {
-        return Module1.bss((std.SizeHolder*)((byte*)map + 20));
+        return Module1.GetSizeValue((std.SizeHolder*)((byte*)map + 20));
     }
     internal unsafe static std.NodeMap.iterator* StepBackMutable(std.NodeMap.iterator* iterator)
     {
@@ -214,7 +214,7 @@ internal partial class Module1
     }
     internal unsafe static void MoveBack(std.NodeMap.const_iterator* iterator)
     {
-        if (Module1.bth((std._Iterator_base_aux*)iterator) == false)
+        if (Module1.HasContainer((std._Iterator_base_aux*)iterator) == false)
         {
             Module1._invalid_parameter_noinfo();
         }
@@ -264,11 +264,11 @@ internal partial class Module1
     }
     internal unsafe static void FreeMessageProcessor(MessageProcessorA* processor)
     {
-        Module1.cgw((IMessageProcessor*)processor);
+        Module1.DestroyMessageProcessor((IMessageProcessor*)processor);
     }
     internal unsafe static void FreeMessageProcessorB(MessageProcessorB* processor)
     {
-        Module1.cgw((IMessageProcessor*)processor);
+        Module1.DestroyMessageProcessor((IMessageProcessor*)processor);
     }
     internal unsafe static void SetWriteSocket(ClientInputProcessor* processor, CkSocketProxy* pWriteSocket)
     {
@@ -290,7 +290,7 @@ internal partial class Module1
             *(sbyte*)bWorkflowComplete = 1;
         }
         Module1.bxw((ClientInputProcessor*)((byte*)processor - 4));
-        return Module1.bxx((CkSocketProxy*)(*(int*)((byte*)processor - 4 + 8)), message, 0, 0u);
+        return Module1.ReadKeyEvent((CkSocketProxy*)(*(int*)((byte*)processor - 4 + 8)), message, 0, 0u);
     }
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool TryReadMouseEvent(ClientInputProcessor* processor, CkSocket* pReadSocket, bool* bWorkflowComplete, MrcMessages._MSG_MOUSE_EVENT* message)
@@ -304,12 +304,12 @@ internal partial class Module1
             *(sbyte*)bWorkflowComplete = 1;
         }
         Module1.bxw(processor);
-        return Module1.bxy((CkSocketProxy*)(*(int*)((byte*)processor + 8)), message, 0, 0u);
+        return Module1.ReadMouseEvent((CkSocketProxy*)(*(int*)((byte*)processor + 8)), message, 0, 0u);
     }
     internal unsafe static ExecutivePtr* StoreExecutive(ExecutivePtr* target, ExecutivePtr* source)
     {
         IExecutive executive = null;
-        executive = Module1.buo(source);
+        executive = Module1.GetExecutive(source);
         // The target already holds a GCHandle value; only its Target is replaced, so it must have
         // been allocated before and not freed.
         GCHandle gcHandle = (GCHandle)new IntPtr(*(int*)target);
@@ -319,7 +319,7 @@ internal partial class Module1
     internal unsafe static TaskInfoPtr* StoreTaskInfo(TaskInfoPtr* target, TaskInfoPtr* source)
     {
         TalveLio.TaskInfo taskInfo = null;
-        taskInfo = Module1.but(source);
+        taskInfo = Module1.GetTaskInfo(source);
         GCHandle gcHandle = (GCHandle)new IntPtr(*(int*)target);
         gcHandle.Target = taskInfo;
         return target;
@@ -377,7 +377,7 @@ internal partial class Module1
         }
         // A failed send is reported only when cnk also returns true for the socket; otherwise the
         // failure counts as success.
-        if (!Module1.cmm((CkSocket*)(*(int*)proxy), pByteData, szByteData) && Module1.cnk((CkSocket*)(*(int*)proxy)))
+        if (!Module1.SendBytes((CkSocket*)(*(int*)proxy), pByteData, szByteData) && Module1.cnk((CkSocket*)(*(int*)proxy)))
         {
             return false;
         }
@@ -622,7 +622,7 @@ internal partial class Module1
     }
     internal unsafe static void CopyHostName(AgentThreadInfo* info, std.HostNameString* sHostName)
     {
-        Module1.cnu(sHostName, (std.HostNameString*)((byte*)info + 8));
+        Module1.AssignHostName(sHostName, (std.HostNameString*)((byte*)info + 8));
     }
     internal unsafe static int GetAgentPort(AgentThreadInfo* info)
     {
@@ -641,7 +641,7 @@ internal partial class Module1
         // into the caller's handle slots, so those slots must already hold allocated GCHandles.
         Module1.StoreTaskInfo(pTaskInfoPtr, (TaskInfoPtr*)ptr);
         Module1.StoreExecutive(pIExecutivePtr, (ExecutivePtr*)((byte*)ptr + 4));
-        *(int*)hAgentThreadInitialized = (int)Module1.btk(ptr);
+        *(int*)hAgentThreadInitialized = (int)Module1.GetAgentThreadInitializedEvent(ptr);
         AgentThreadInfo* ptr2 = ptr;
         if (ptr2 != null)
         {
@@ -650,7 +650,7 @@ internal partial class Module1
     }
     internal unsafe static void* ReleaseAgentThreadInfo(AgentThreadInfo* info, uint flags)
     {
-        Module1.ccp(info);
+        Module1.CleanupAgentThreadInfo(info);
         // Bit 1 of flags frees the memory as well as running cleanup; without it only cleanup
         // runs.
         if ((flags & 1u) != 0u)
@@ -720,7 +720,7 @@ internal partial class Module1
     }
     internal unsafe static void ReleaseUnknownWrapper(ATL.nd* wrapper)
     {
-        Module1.cfw((ATL.nq*)wrapper);
+        Module1.ReleaseUnknown((ATL.nq*)wrapper);
     }
     [SpecialName]
     internal unsafe static ATL.CComBSTR* AssignBstr(ATL.CComBSTR* target, ATL.CComBSTR* source)
@@ -730,7 +730,7 @@ internal partial class Module1
         // is raised. An empty source copies to null without error.
         if (Module1.IsBstrEmpty(source) == false && Module1.IsBstrEmpty(target) != false)
         {
-            Module1.cdm(-2147024882);
+            Module1.ThrowHResult(-2147024882);
         }
         return target;
     }
@@ -772,7 +772,7 @@ internal partial class Module1
         {
             *(ushort*)variant = 10;
             *(int*)((byte*)variant + 8) = num;
-            Module1.cdm(num);
+            Module1.ThrowHResult(num);
         }
     }
     [SpecialName]
@@ -839,7 +839,7 @@ internal partial class Module1
     }
     internal unsafe static ATL.nd* AttachUnknown(ATL.nd* wrapper, IUnknown* unknown)
     {
-        Module1.cfy((ATL.nq*)wrapper, unknown);
+        Module1.AssignUnknown((ATL.nq*)wrapper, unknown);
         return wrapper;
     }
     [SpecialName]
@@ -851,12 +851,12 @@ internal partial class Module1
     [SpecialName]
     internal unsafe static ATL.oo* AssignStringData(ATL.oo* target, ATL.oo* strSrc)
     {
-        Module1.SetStringBuffer(target, Module1.cgd(Module1.GetStringDataHeader(strSrc)));
+        Module1.SetStringBuffer(target, Module1.CloneStringHeader(Module1.GetStringDataHeader(strSrc)));
         return target;
     }
     internal unsafe static void ReleaseStringData(ATL.oo* str)
     {
-        Module1.cfr(Module1.GetStringDataHeader(str));
+        Module1.ReleaseStringHeader(Module1.GetStringDataHeader(str));
     }
     internal unsafe static void SetStringBuffer(ATL.oo* str, ATL.CStringData* pData)
     {
@@ -876,7 +876,7 @@ internal partial class Module1
     }
     internal static void ThrowOutOfMemory()
     {
-        Module1.cdm(-2147024882);
+        Module1.ThrowHResult(-2147024882);
     }
 }
 /// <summary>

@@ -55,6 +55,8 @@ namespace TelneLor.MobileGateway.Tests
             // Only this test's executive handles clients, whatever an earlier test subscribed.
             typeof(GatewayLibrary).GetField("OnClientSocketConnected_event", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(GatewayLibrary.Instance, null);
             GatewayLibrary.Instance.OnClientSocketConnected += OnClientConnected;
+            // A listener stopped by an earlier test must be gone before a new one takes its place.
+            WaitForListenerToEnd();
             Assert.True(GatewayLibrary.Instance.OpenListeningSocket(_gatewayPort));
             _agent.Start();
         }
@@ -64,7 +66,15 @@ namespace TelneLor.MobileGateway.Tests
             GatewayLibrary.Instance.OnClientSocketConnected -= OnClientConnected;
             GatewayLibrary.Instance.ShutdownListeningSocket();
             _agent.Stop();
+            WaitForListenerToEnd();
             Thread.Sleep(700);
+        }
+
+        private static void WaitForListenerToEnd()
+        {
+            var listener = (Thread)typeof(GatewayLibrary).GetField("m_listeningSocketThread", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+            if (listener != null)
+                listener.Join();
         }
 
         private static void OnClientConnected(object sender, ManagedSocketWrapper socket)

@@ -56,7 +56,7 @@ namespace TelneLor.MobileGateway.Tests
             typeof(GatewayLibrary).GetField("OnClientSocketConnected_event", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(GatewayLibrary.Instance, null);
             GatewayLibrary.Instance.OnClientSocketConnected += OnClientConnected;
             // A listener stopped by an earlier test must be gone before a new one takes its place.
-            WaitForListenerToEnd();
+            GatewayLibrary.Instance.Dispose();
             Assert.True(GatewayLibrary.Instance.OpenListeningSocket(_gatewayPort));
             _agent.Start();
         }
@@ -64,17 +64,10 @@ namespace TelneLor.MobileGateway.Tests
         public void Dispose()
         {
             GatewayLibrary.Instance.OnClientSocketConnected -= OnClientConnected;
-            GatewayLibrary.Instance.ShutdownListeningSocket();
+            // Stops the listener and waits for its thread to end.
+            GatewayLibrary.Instance.Dispose();
             _agent.Stop();
-            WaitForListenerToEnd();
             Thread.Sleep(700);
-        }
-
-        private static void WaitForListenerToEnd()
-        {
-            var listener = (Thread)typeof(GatewayLibrary).GetField("m_listeningSocketThread", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
-            if (listener != null)
-                listener.Join();
         }
 
         private static void OnClientConnected(object sender, ManagedSocketWrapper socket)
